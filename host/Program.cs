@@ -1,0 +1,82 @@
+// Plays Unity's part for the game: makes the start scene's "Main Camera" with GameManager, runs frames
+// and takes typed commands (click PATH, key NAME, wait SECONDS, show, quit), printing the screen after each.
+using System;
+using FairyGUI;
+using UnityEngine;
+
+static class Program
+{
+	static void Main()
+	{
+		bool quit = false;
+		Application.quitting += () => quit = true;
+		FrameRunner.Reset();
+		new GameObject("Main Camera").AddComponent<GameManager>();
+		FrameRunner.Step(2);
+		Show();
+		string line;
+		while (!quit && (line = Console.ReadLine()) != null) {
+			string[] parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) {
+				continue;
+			}
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0]) {
+			case "click":
+				if (!UITree.Click(arg)) {
+					Console.WriteLine("cannot click " + arg + " (not there, hidden or untouchable)");
+				}
+				FrameRunner.Step();
+				break;
+			case "key":
+				if (!Enum.TryParse(arg, out KeyCode key)) {
+					Console.WriteLine("unknown key " + arg);
+					continue;
+				}
+				FrameRunner.PressKey(key);
+				FrameRunner.Step();
+				break;
+			case "wait":
+				if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds)) {
+					Console.WriteLine("wait SECONDS");
+					continue;
+				}
+				FrameRunner.Run(seconds);
+				break;
+			case "show":
+				break;
+			case "quit":
+				return;
+			default:
+				Console.WriteLine("commands: click PATH, key NAME, wait SECONDS, show, quit");
+				continue;
+			}
+			if (quit) {
+				break;
+			}
+			Show();
+		}
+		if (quit) {
+			Console.WriteLine("the game has quit");
+		}
+	}
+
+	static void Show()
+	{
+		Console.WriteLine("---");
+		Console.Write(UITree.Dump());
+		ControlUITVG control = UIControlG.NowShowControlUITV;
+		if (control != null && control.nowBtn != null && control.nowBtn.gobj != null) {
+			Console.WriteLine("chosen: " + PathOf(control.nowBtn.gobj));
+		}
+	}
+
+	static string PathOf(GObject o)
+	{
+		string path = o.name;
+		for (GComponent p = o.parent; p != null && p != GRoot.inst; p = p.parent) {
+			path = p.name + "/" + path;
+		}
+		return path;
+	}
+}

@@ -1,0 +1,7 @@
+//加成属性的说明
+[System.Serializable]
+public class AdditionInfo
+{
+	public AdditionType type;
+	public string des;
+}

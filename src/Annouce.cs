@@ -1,0 +1,6 @@
+//公告
+public class Annouce
+{
+	public string title;
+	public string content;
+}

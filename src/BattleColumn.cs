@@ -1,0 +1,7 @@
+public enum BattleColumn
+{
+    FRONT,
+    MIDDLE,
+    BACK,
+    NONE
+}

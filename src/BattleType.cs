@@ -1,0 +1,6 @@
+public enum BattleType
+{
+    LEVEL,
+    AI,
+    GUIDE
+}

@@ -1,0 +1,7 @@
+//选择战娘界面的用途
+public enum ChooseHeroType
+{
+	TEAM,
+	TRAIN,
+	DIRCHOOSE,
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+public class HeroPanelDetail
+{
+    public List<EquipItem> equipitemList = new List<EquipItem>();
+
+    public void EquipClick(EquipItem item)
+    {
+    }
+}

@@ -1,0 +1,5 @@
+public enum RoleType
+{
+    HERO,
+    MONSTER
+}
