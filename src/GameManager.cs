@@ -15,6 +15,8 @@ public class GameManager : MonoBehaviour
 	public int MaxPower = 100;
 	public int HeroMaxLevel = 30;
 	public int MaxLevelChallengeTimes = 5;
+	//恢复一点体力的秒数
+	public int PowerRecoverSeconds = 300;
 
 	public static GameManager GetInstance()
 	{
@@ -42,6 +44,20 @@ public class GameManager : MonoBehaviour
 		GSDKpay.GetInstance().Init();
 		testHttp.GetInstance().Init();
 		StartPanel.GetInstance().Show(true);
+	}
+
+	//体力未满时按时间恢复
+	void Update()
+	{
+		Account acc = savedata.account;
+		if (acc.power >= MaxPower) {
+			return;
+		}
+		System.DateTime from = acc.powerRecoverTime > acc.powerRecoverBeginTime ? acc.powerRecoverTime : acc.powerRecoverBeginTime;
+		int count = (int)System.Math.Min((System.DateTime.Now - from).TotalSeconds / PowerRecoverSeconds, MaxPower);
+		if (count > 0) {
+			savedata.RecoverPower(count, from.AddSeconds((double)count * PowerRecoverSeconds));
+		}
 	}
 
 	//是否进入新手引导

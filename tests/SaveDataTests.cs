@@ -82,9 +82,12 @@ public class SaveDataTests : IDisposable
 		Assert.Equal(0, save.account.power);
 		// using power from full starts the recovery clock
 		Assert.InRange(save.account.powerRecoverBeginTime, before, DateTime.Now);
-		DateTime later = save.account.powerRecoverBeginTime.AddMinutes(30);
-		save.RecoverPower(6, later);
+		// half an hour later, a point each five minutes
+		save.account.powerRecoverBeginTime = save.account.powerRecoverBeginTime.AddMinutes(-30);
+		FrameRunner.Step();
 		Assert.Equal(6, save.account.power);
+		DateTime later = save.account.powerRecoverTime;
+		Assert.Equal(save.account.powerRecoverBeginTime.AddMinutes(30), later);
 		save.RecoverPower(max, later.AddMinutes(30));
 		Assert.Equal(max, save.account.power);
 		save = Start();
