@@ -32,7 +32,7 @@ namespace FairyGUI
         Vector3 position;
         public bool supportStencil;
 
-        public GoWrapper(GameObject target) : base("GoWrapper") { this.target = target; }
+        public GoWrapper(GameObject target) : base("GoWrapper") { this.target = target; target.transform.parent = gameObject.transform; }
         public void SetPosition(float x, float y, float z) => position = new Vector3(x, y, z);
         internal override void Dispose() { base.Dispose(); if (target != null) Object.Destroy(target); }
     }
