@@ -80,17 +80,12 @@ public class ControlUITVG : MonoBehaviour
 
 	public void ChangeChooseBtn(TVBtnG btn)
 	{
-		int i = btn == null ? -1 : buttons.IndexOf(btn);
-		if (i >= 0) {
-			Select(i, true);
-		}
+		Select(buttons.IndexOf(btn), true);
 	}
 
 	public void ChangeChooseBtn(int index)
 	{
-		if (index >= 0 && index < buttons.Count && buttons[index] != null) {
-			Select(index, true);
-		}
+		Select(index, true);
 	}
 
 	public void showChooseBtn()

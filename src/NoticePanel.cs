@@ -62,9 +62,7 @@ public class NoticePanel : GPanelBase
 	public override void Show(bool b)
 	{
 		if (gcom == null || transform == null) {
-			if (UIPackage.GetByName("Lib") == null) {
-				UIPackage.AddPackage("ui/Lib");
-			}
+			UIPackage.AddPackage("ui/Lib");
 			GComponent c = UIPackage.CreateObject("Lib", "NoticePanel").asCom;
 			GRoot.inst.AddChild(c);
 			c.sortingOrder = 1000;
