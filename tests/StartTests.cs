@@ -1,18 +1,11 @@
 using System;
 using System.IO;
-using System.Reflection;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
 
-// The game runs on process-wide state (frame runner, UI root, singletons): run alone.
-[CollectionDefinition("Start", DisableParallelization = true)]
-public class StartCollection { }
-
-[Collection("Start")]
-public class StartTests : IDisposable
+public class StartTests : Play
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
 	bool quit;
 
 	public StartTests()
@@ -20,56 +13,13 @@ public class StartTests : IDisposable
 		Application.quitting += OnQuit;
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		Application.quitting -= OnQuit;
-		FrameRunner.Reset();
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-		Directory.Delete(dir, true);
+		base.Dispose();
 	}
 
 	void OnQuit() { quit = true; }
-
-	// Starts the game as the host does, as a new process would: no panels left from before.
-	void Boot()
-	{
-		Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
-		FrameRunner.Reset();
-		foreach (Type t in typeof(GPanelBase).Assembly.GetTypes()) {
-			FieldInfo f = t.GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
-			if (f != null && typeof(GPanelBase).IsAssignableFrom(t)) f.SetValue(null, null);
-		}
-		UIControlG.CanResponseKeyControlUITV = true;
-		new GameObject("Main Camera").AddComponent<GameManager>();
-		FrameRunner.Step(2);
-	}
-
-	void BootToMainMenu()
-	{
-		Boot();
-		Assert.True(Shown("StartPanel"));
-		Key(KeyCode.Return);
-		Assert.True(Shown("LoadingPanel"));
-		FrameRunner.Run(6);
-		Assert.True(Shown("MainMenu"));
-		Assert.False(Shown("LoadingPanel"));
-	}
-
-	static void Key(KeyCode k)
-	{
-		FrameRunner.PressKey(k);
-		FrameRunner.Step();
-	}
-
-	static bool Shown(string path)
-	{
-		GObject o = UITree.Find(path);
-		return o != null && UITree.IsShown(o);
-	}
-
-	static string Text(string path) { return UITree.Find(path).text; }
-
-	static string Chosen() { return UIControlG.NowShowControlUITV.nowBtn.gobj.name; }
 
 	void AssertAccount()
 	{
@@ -83,7 +33,13 @@ public class StartTests : IDisposable
 	[Fact]
 	public void FirstRunCreatesTheSaveAndTheSecondLoadsIt()
 	{
-		BootToMainMenu();
+		Boot();
+		Assert.True(Shown("StartPanel"));
+		Key(KeyCode.Return);
+		Assert.True(Shown("LoadingPanel"));
+		FrameRunner.Run(6);
+		Assert.True(Shown("MainMenu"));
+		Assert.False(Shown("LoadingPanel"));
 		Assert.True(File.Exists(Path.Combine(dir, "hylm", "savedata.db")));
 		AssertAccount();
 		Assert.False(string.IsNullOrEmpty(Text("MainMenu/des")));
