@@ -1,4 +1,4 @@
-// Stand-in for FairyGUI (UI library): controllers (named pages of a component) and transitions (timed only; nothing moves).
+// Stand-in for FairyGUI (UI library): controllers (named pages of a component) and transitions (timed; one may show or hide its component; nothing moves).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -58,6 +58,8 @@ namespace FairyGUI
 
         float left;
         PlayCompleteCallback done;
+        internal Node owner;   // set when the transition shows or hides it
+        internal bool show;
 
         internal Transition(string name) { this.name = name; }
 
@@ -71,6 +73,7 @@ namespace FairyGUI
         public void Play(PlayCompleteCallback onComplete)
         {
             if (playing) Complete();
+            if (owner != null && show) owner.visible = true;
             left = Length;
             done = onComplete;
             running.Add(this);
@@ -86,6 +89,7 @@ namespace FairyGUI
         {
             var d = done;
             Stop();
+            if (owner != null && !show) owner.visible = false;
             d?.Invoke();
         }
 

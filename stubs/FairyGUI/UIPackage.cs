@@ -6,7 +6,9 @@
 //   "components": {
 //     "Comp": {                                   // name given to UIPackage.CreateObject("x", "Comp")
 //       "controllers": [ { "name": "c1", "pages": ["page0", "page1"], "selected": 0 } ],
-//       "transitions": ["t0", "openAct"],          // GetTransition gives null for others, as FairyGUI does
+//       "transitions": ["t0", "openAct"],          // GetTransition gives null for others, as FairyGUI does;
+//                                                 // {"name": "open", "visible": true}: one that shows (true, as it
+//                                                 // starts) or hides (false, as it ends) its component
 //       "children": [ CHILD, ... ]                // in child order (GetChildAt / numChildren)
 //     }
 //   }
@@ -90,7 +92,9 @@ namespace FairyGUI
                     n.controllers.Add(new Controller(c.GetProperty("name").GetString(), pages, Int(c, "selected", 0)));
                 }
             if (spec.TryGetProperty("transitions", out var ts))
-                foreach (var t in ts.EnumerateArray()) n.transitions.Add(new Transition(t.GetString()));
+                foreach (var t in ts.EnumerateArray())
+                    n.transitions.Add(t.ValueKind == JsonValueKind.String ? new Transition(t.GetString())
+                        : new Transition(Str(t, "name")) { owner = n, show = Bool(t, "visible", true) });
             var groups = new List<(Node, string)>();
             foreach (var key in new[] { "children", "items" })
                 if (spec.TryGetProperty(key, out var kids))

@@ -32,7 +32,8 @@ namespace UnityEngine
     }
 
     // Load(path): a TextAsset when Assets/Resources/<path>.<ext> is a text file, else (missing art) a blank
-    // placeholder prefab. A placeholder's art data, if any, is Assets/Resources/<path>.prefab.json (see Spine).
+    // placeholder prefab. A placeholder's art data, if any, is Assets/Resources/<path>.prefab.json (see Spine);
+    // it may name the prefab's children: {"children": {"1": {"children": {"a": {}, "b": {}}}}}.
     public static class Resources
     {
         internal static readonly Type[] ArtComponents = { typeof(SkeletonAnimation), typeof(MeshRenderer) };
@@ -50,8 +51,17 @@ namespace UnityEngine
                 ? Directory.GetFiles(dir, name + ".*").FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == name && textKinds.Contains(Path.GetExtension(f)))
                 : null;
             Object asset = file != null ? new TextAsset(File.ReadAllText(file)) { name = name } : new GameObject(name, true, path);
+            if (asset is GameObject g && File.Exists(FilePath(path) + ".prefab.json"))
+                AddChildren(g, JsonDocument.Parse(File.ReadAllText(FilePath(path) + ".prefab.json")).RootElement, path);
             loaded[path] = asset;
             return asset;
+        }
+
+        static void AddChildren(GameObject g, JsonElement art, string path)
+        {
+            if (!art.TryGetProperty("children", out var kids)) return;
+            foreach (var k in kids.EnumerateObject())
+                AddChildren(new GameObject(k.Name, true, path) { transform = { parent = g.transform } }, k.Value, path);
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
