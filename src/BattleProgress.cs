@@ -1,4 +1,6 @@
 public enum BattleProgress
 {
+    FIGHT,
+    WIN,
     LOSE
 }

@@ -122,7 +122,7 @@ public class GameManager : MonoBehaviour
 	}
 
 	//1 级 1 星为表中的值，每级 +10%，每星 +20%
-	int Grow(int value, int lv, int step)
+	public int Grow(int value, int lv, int step)
 	{
 		return value * (9 + lv) * (4 + step) / 50;
 	}

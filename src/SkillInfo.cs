@@ -11,4 +11,6 @@ public class SkillInfo
 	public int unlockstep;
 	//攻击力百分比
 	public int attackpercent;
+	//技能效果的 CustomSkill 类名 (PigCrash, Tornado, WindWheel)，空为直接攻击
+	public string customskill;
 }
