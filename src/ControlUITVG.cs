@@ -83,9 +83,10 @@ public class ControlUITVG : MonoBehaviour
 		Select(buttons.IndexOf(btn), true);
 	}
 
+	//index 从 1 开始
 	public void ChangeChooseBtn(int index)
 	{
-		Select(index, true);
+		Select(index - 1, true);
 	}
 
 	public void showChooseBtn()
