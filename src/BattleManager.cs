@@ -47,4 +47,21 @@ public class BattleManager
     public void SheepUnloadScene()
     {
     }
+
+    //竞技场战斗的结果 (battletype 为 AI): 胜利加一颗段位星, 失败减一颗; 回主界面重开竞技场
+    public void EndAIBattle(bool win)
+    {
+        if (win)
+        {
+            GameManager.GetInstance().savedata.AddRankStar();
+        }
+        else
+        {
+            GameManager.GetInstance().savedata.MinusRankStar();
+        }
+        GameManager.GetInstance().savedata.IsAIBattling(false);
+        MainMenu.GetInstance().backtype = win ? BackMainType.AIWIN : BackMainType.AILOSE;
+        EndBattle();
+        LoadingPanel.GetInstance().UnloadScene(() => { MainMenu.GetInstance().Show(true); });
+    }
 }
