@@ -159,11 +159,7 @@ public class GameManager : MonoBehaviour
 
 	public List<HeroSave> GetMyHeroList(ChooseHeroType type)
 	{
-		List<HeroSave> list = savedata.GetMyHeroList();
-		if (type == ChooseHeroType.TRAIN) {
-			list.RemoveAll(h => h.lv >= HeroMaxLevel);
-		}
-		return list;
+		return savedata.GetMyHeroList();
 	}
 
 	public bool TeamIsEmpty()
