@@ -339,16 +339,24 @@ public class GameManager : MonoBehaviour
 			break;
 		case RewardType.EquipPiece:
 			savedata.AddEquipPiece(reward.id, reward.count);
-			EquipSave before = CopyEquip(savedata.GetEquipSave(reward.id));
-			int count = savedata.EquipPieceCompose(reward.id);
-			if (count > 0) {
-				list.Add(new RewardProcess { actiontype = RewardActionType.EquipPieceCompose, rewarddata = new Reward(RewardType.Equip, reward.id, count) });
-				if (before != null) {
-					list.Add(new RewardProcess { actiontype = RewardActionType.EquipUpStep, rewarddata = new Reward(RewardType.Equip, reward.id, count), equipsave = before, UpCount = count });
-				}
-			}
+			list.AddRange(ComposeEquipPiece(reward.id));
 			break;
 		}
+	}
+
+	//碎片足够时合成装备，返回展示合成 (已有该装备时还有升星) 的动作；碎片不足时为空
+	public List<RewardProcess> ComposeEquipPiece(int id)
+	{
+		List<RewardProcess> list = new List<RewardProcess>();
+		EquipSave before = CopyEquip(savedata.GetEquipSave(id));
+		int count = savedata.EquipPieceCompose(id);
+		if (count > 0) {
+			list.Add(new RewardProcess { actiontype = RewardActionType.EquipPieceCompose, rewarddata = new Reward(RewardType.Equip, id, count) });
+			if (before != null) {
+				list.Add(new RewardProcess { actiontype = RewardActionType.EquipUpStep, rewarddata = new Reward(RewardType.Equip, id, count), equipsave = before, UpCount = count });
+			}
+		}
+		return list;
 	}
 
 	EquipSave CopyEquip(EquipSave save)
