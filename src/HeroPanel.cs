@@ -88,7 +88,7 @@ public class HeroPanel : GPanelBase
         }
         Show(true);
         //选中该英雄 显示它的详情
-        control.ChangeChooseBtn(width + Math.Max(heros.FindIndex(h => h.id == heroid), 0));
+        control.ChangeChooseBtn(width + Math.Max(heros.FindIndex(h => h.id == heroid), 0) + 1);
     }
 
     void Choose(int heroid)
