@@ -84,7 +84,9 @@ public class EquipTests : Play
 		Key(KeyCode.Escape);
 		Click("MainMenu/HeroBtn");
 		Assert.Equal("", UITree.Find("HeroPanel/detail/equip1").icon);        // hero 1, the first, wears nothing
+		Assert.Equal("Hero 1", Text("HeroPanel/detail/name"));
 		Key(KeyCode.RightArrow);
+		Assert.Equal("Hero 2", Text("HeroPanel/detail/name"));
 		Assert.Equal("ui://Lib/equip02", UITree.Find("HeroPanel/detail/equip1").icon);
 		Key(KeyCode.Escape);
 		HeroPanel.GetInstance().open(2);                                      // as the team opens it for its hero
@@ -107,6 +109,7 @@ public class EquipTests : Play
 		Assert.Null(UITree.Find("ChangeEquipPanel"));
 		Assert.Equal("ui://Lib/equip02", UITree.Find("HeroPanel/detail/equip1").icon);
 		Assert.Equal((power + 10).ToString(), Text("HeroPanel/account/fightpower"));
+		Assert.Equal(Game.GetHeroAttribute(hero).fightpower.ToString(), Text("HeroPanel/detail/fightpower"));
 		Assert.Equal(1, Reload().GetEquipSave(2).host);
 
 		Click("HeroPanel/detail/equip1");
