@@ -81,11 +81,6 @@ public class HeroPanel : GPanelBase
     //heroid 为 0 时选中第一个英雄
     public void open(int heroid)
     {
-        if (GameManager.GetInstance().savedata.GetMyHeroList().Count == 0)
-        {
-            NoticePanel.GetInstance().Refresh("还没有战娘,是否前往召唤?", true, () => { PubPanel.GetInstance().Show(true); });
-            return;
-        }
         Show(true);
         //选中该英雄 显示它的详情
         control.ChangeChooseBtn(width + Math.Max(heros.FindIndex(h => h.id == heroid), 0) + 1);
