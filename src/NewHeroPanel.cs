@@ -1,7 +1,12 @@
 using System;
+using System.Collections.Generic;
+using FairyGUI;
 
+//获得战娘：展示战娘、品质、星级和技能
 public class NewHeroPanel : GPanelBase
 {
+    private Action OnBackAction;
+
     static NewHeroPanel _instance;
     public static NewHeroPanel GetInstance()
     {
@@ -12,11 +17,85 @@ public class NewHeroPanel : GPanelBase
         return _instance;
     }
 
+    public override void Init(GComponent c)
+    {
+        base.Init(c);
+        ControlUITVG ctvg = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        GObject sureBtn = c.GetChild("SureBtn");
+        sureBtn.onClick.Add(onBackBtn);
+        ctvg.backBtn = UIManager.GetInstance().AddTvBtnG(sureBtn);
+
+        List<TVBtnG> tvbtnlist = new List<TVBtnG>();
+        tvbtnlist.Add(ctvg.backBtn);
+        ctvg.refreshButtonsTable(tvbtnlist, tvbtnlist.Count, tvbtnlist.Count, 1, 0, 0);
+    }
+
     public void Refresh(HeroSave herosave, Action onback)
     {
+        Show(true);
+        OnBackAction = onback;
+
+        HeroInfo info = herosave.GetInfo();
+        gcom.GetChild("Icon").icon = "ui://Lib/" + info.icon;
+        gcom.GetChild("name").text = info.name;
+        gcom.GetChild("title").text = info.titletext;
+        SetControllerState("c1", (int)info.quality);
+        gcom.GetChild("step").asCom.GetController("c1").selectedIndex = herosave.step;
+
+        List<bool> openlist = GameManager.GetInstance().GetHeroSkillOpenStat(herosave.id, herosave.lv, herosave.step);
+        for (int i = 0; i < info.skilllist.Count; i++)
+        {
+            SkillInfo skill = GameManager.GetInstance().localdata.GetSkillInfo(info.skilllist[i]);
+            GObject skillobj = gcom.GetChild("skill" + (i + 1));
+            skillobj.icon = "ui://Lib/" + skill.icon;
+            skillobj.text = skill.name;
+            skillobj.asCom.GetController("c1").selectedIndex = openlist[i] ? 0 : 1;
+        }
     }
 
     public void onBackBtn()
     {
+        if (OnBackAction != null)
+        {
+            OnBackAction();
+        }
+        else
+        {
+            Close();
+        }
+    }
+
+    public override void Close()
+    {
+        OnBackAction = null;
+        base.Close();
+    }
+
+    public override void Show(bool b)
+    {
+        if (gcom == null || transform == null)
+        {
+            if (UIPackage.GetByName("heroget") == null)
+            {
+                UIPackage.AddPackage("ui/heroget");
+            }
+            GComponent panel = UIPackage.CreateObject("heroget", "NewHeroPanel").asCom;
+            GRoot.inst.AddChild(panel);
+            Init(panel);
+            gcom.fairyBatching = true;
+            gcom.MakeFullScreen();
+        }
+
+        base.Show(b);
+
+        if (b)
+        {
+            UIControlG.GetInstance().addUI(transform.gameObject);
+        }
+        else
+        {
+            UIControlG.GetInstance().closeUI(transform.gameObject);
+            Dispose();
+        }
     }
 }
