@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using FairyGUI;
 
-//获得战娘：展示战娘、品质、星级和技能
+//获得战娘：展示战娘、品质、星级和技能；确定键执行传入的返回动作，没有时关闭 (StageHeroPanel 同样)
 public class NewHeroPanel : GPanelBase
 {
-    private Action OnBackAction;
+    protected Action OnBackAction;
 
     static NewHeroPanel _instance;
     public static NewHeroPanel GetInstance()
@@ -79,7 +79,7 @@ public class NewHeroPanel : GPanelBase
             {
                 UIPackage.AddPackage("ui/heroget");
             }
-            GComponent panel = UIPackage.CreateObject("heroget", "NewHeroPanel").asCom;
+            GComponent panel = UIPackage.CreateObject("heroget", GetType().Name).asCom;
             GRoot.inst.AddChild(panel);
             Init(panel);
             gcom.fairyBatching = true;

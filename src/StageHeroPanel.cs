@@ -1,33 +1,16 @@
 using System;
-using System.Collections.Generic;
-using FairyGUI;
 
-//战娘升星：旧星级到新星级，以及前后的属性
-public class StageHeroPanel : GPanelBase
+//战娘升星：旧星级到新星级，以及前后的属性；按键和打开关闭同 NewHeroPanel
+public class StageHeroPanel : NewHeroPanel
 {
-    private Action OnBackAction;
-
     static StageHeroPanel _instance;
-    public static StageHeroPanel GetInstance()
+    public static new StageHeroPanel GetInstance()
     {
         if (_instance == null)
         {
             _instance = new StageHeroPanel();
         }
         return _instance;
-    }
-
-    public override void Init(GComponent c)
-    {
-        base.Init(c);
-        ControlUITVG ctvg = c.displayObject.gameObject.AddComponent<ControlUITVG>();
-        GObject sureBtn = c.GetChild("SureBtn");
-        sureBtn.onClick.Add(onBackBtn);
-        ctvg.backBtn = UIManager.GetInstance().AddTvBtnG(sureBtn);
-
-        List<TVBtnG> tvbtnlist = new List<TVBtnG>();
-        tvbtnlist.Add(ctvg.backBtn);
-        ctvg.refreshButtonsTable(tvbtnlist, tvbtnlist.Count, tvbtnlist.Count, 1, 0, 0);
     }
 
     public void Refresh(HeroStageUpInfo info, Action onback)
@@ -52,51 +35,5 @@ public class StageHeroPanel : GPanelBase
         gcom.GetChild("AttNow").text = now.att.ToString();
         gcom.GetChild("DefNow").text = now.def.ToString();
         gcom.GetChild("MoveNow").text = now.speed.ToString();
-    }
-
-    private void onBackBtn()
-    {
-        if (OnBackAction != null)
-        {
-            OnBackAction();
-        }
-        else
-        {
-            Close();
-        }
-    }
-
-    public override void Close()
-    {
-        OnBackAction = null;
-        base.Close();
-    }
-
-    public override void Show(bool b)
-    {
-        if (gcom == null || transform == null)
-        {
-            if (UIPackage.GetByName("heroget") == null)
-            {
-                UIPackage.AddPackage("ui/heroget");
-            }
-            GComponent panel = UIPackage.CreateObject("heroget", "StageHeroPanel").asCom;
-            GRoot.inst.AddChild(panel);
-            Init(panel);
-            gcom.fairyBatching = true;
-            gcom.MakeFullScreen();
-        }
-
-        base.Show(b);
-
-        if (b)
-        {
-            UIControlG.GetInstance().addUI(transform.gameObject);
-        }
-        else
-        {
-            UIControlG.GetInstance().closeUI(transform.gameObject);
-            Dispose();
-        }
     }
 }
