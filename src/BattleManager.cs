@@ -21,8 +21,6 @@ public class BattleManager
     public BattleType battletype;
     public BattleProgress battleprogress;
     public LevelInfo currentlevel;
-    //竞技场的对手 (BattleType.AI)
-    public AiInfo currentai;
     public List<Hero> herolist = new List<Hero>();
     public List<Monster> monsterlist = new List<Monster>();
     public List<Vector3> heroposlist = new List<Vector3>();
@@ -88,9 +86,9 @@ public class BattleManager
                 {
                     monsterlist.Add(AddMonster(currentlevel.monsterlist[i], i + 1));
                 }
-                else if (battletype == BattleType.AI && currentai.teamlist[i].id > 0)
+                else if (battletype == BattleType.AI && AIReadyPanel.GetInstance().enemyinfo.teamlist[i].id > 0)
                 {
-                    HeroSave hero = currentai.teamlist[i];
+                    HeroSave hero = AIReadyPanel.GetInstance().enemyinfo.teamlist[i];
                     monsterlist.Add(AddHero<Monster>(hero, i + 1, gm.GetHeroAttribute(hero.id, hero.lv, hero.step, new List<EquipSave>())));
                 }
             }
@@ -252,7 +250,6 @@ public class BattleManager
             case BattleType.AI:
                 if (win)
                 {
-                    MainMenu.GetInstance().backtype = BackMainType.AIWIN;
                     BattleWinPanel.GetInstance().Refresh(true, 0, new List<Reward>());
                 }
                 else
@@ -302,5 +299,22 @@ public class BattleManager
             GuideBattlePanel.GetInstance().Show(false);
         }
         LoadingPanel.GetInstance().UnloadScene(() => MainMenu.GetInstance().Show(true));
+    }
+
+    //竞技场战斗的结果 (battletype 为 AI): 胜利加一颗段位星, 失败减一颗; 回主界面重开竞技场
+    public void EndAIBattle(bool win)
+    {
+        if (win)
+        {
+            GameManager.GetInstance().savedata.AddRankStar();
+        }
+        else
+        {
+            GameManager.GetInstance().savedata.MinusRankStar();
+        }
+        GameManager.GetInstance().savedata.IsAIBattling(false);
+        MainMenu.GetInstance().backtype = win ? BackMainType.AIWIN : BackMainType.AILOSE;
+        EndBattle();
+        LoadingPanel.GetInstance().UnloadScene(() => { MainMenu.GetInstance().Show(true); });
     }
 }

@@ -72,6 +72,11 @@ public class BattleWinPanel : GPanelBase
     public void BackBtn()
     {
         Show(false);
+        if (BattleManager.GetInstance().battletype == BattleType.AI)
+        {
+            BattleManager.GetInstance().EndAIBattle(true);
+            return;
+        }
         BattleManager.GetInstance().EndBattle();
         LoadingPanel.GetInstance().UnloadScene(() => MainMenu.GetInstance().Show(true));
     }
