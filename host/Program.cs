@@ -1,5 +1,5 @@
 // Plays Unity's part for the game: makes the start scene's "Main Camera" with GameManager, runs frames
-// and takes typed commands (click PATH, key NAME, wait SECONDS, show, quit), printing the screen after each.
+// and takes typed commands (click PATH, key NAME, type PATH TEXT, wait SECONDS, show, quit), printing the screen after each.
 using System;
 using FairyGUI;
 using UnityEngine;
@@ -36,19 +36,34 @@ static class Program
 				FrameRunner.PressKey(key);
 				FrameRunner.Step();
 				break;
+			case "type":
+				string[] field = arg.Split(' ', 2);
+				GObject input = UITree.Find(field[0]);
+				if (input == null || !UITree.IsShown(input)) {
+					Console.WriteLine("cannot type into " + field[0] + " (not there or hidden)");
+				} else {
+					input.text = field.Length > 1 ? field[1] : "";
+				}
+				FrameRunner.Step();
+				break;
 			case "wait":
 				if (!float.TryParse(arg, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds)) {
 					Console.WriteLine("wait SECONDS");
 					continue;
 				}
-				FrameRunner.Run(seconds);
+				// game time runs on, taking up to a second of real time, so that the game server's answers come in
+				int frames = (int)Math.Ceiling(seconds / FrameRunner.FrameLength - 0.001);
+				for (int i = 0; i < frames; i++) {
+					FrameRunner.Step();
+					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1.0 / Math.Max(frames, 30)));
+				}
 				break;
 			case "show":
 				break;
 			case "quit":
 				return;
 			default:
-				Console.WriteLine("commands: click PATH, key NAME, wait SECONDS, show, quit");
+				Console.WriteLine("commands: click PATH, key NAME, type PATH TEXT, wait SECONDS, show, quit");
 				continue;
 			}
 			if (quit) {

@@ -53,6 +53,7 @@ public class StartPanel : GPanelBase
                 {
                     string content = (string) result["data"][i]["content"];
                     string title = (string) result["data"][i]["title"];
+                    GameManager.GetInstance().AnnounceList.Add(content);
                     if (title.EndsWith("*"))
                     {
                         Annouce obj2 = new Annouce {

@@ -15,6 +15,7 @@ namespace GSDKUnityLib
     {
         public static readonly GSDK Instance = new GSDK();
         static bool paidNext;
+        Action<string> returnCheckOrder;
 
         static bool Setting(string name) => Environment.GetEnvironmentVariable(name) is "1" or "true";
 
@@ -27,7 +28,8 @@ namespace GSDKUnityLib
         public void OnAppExiting() { }
         public string GetExchangeName() => "Currency";
         public float GetExchangePrice(float priceInFen) => priceInFen / 100f;
-        public void SetReturnCheckOrder(Action<string> callback) { }
+        // With order checks on, each pay's new order is handed here first, for a later check.
+        public void SetReturnCheckOrder(Action<string> callback) => returnCheckOrder = callback;
 
         // Test hook, for tests only: the next pay or order check answers paid. Nothing else sets it.
         public static void AnswerNextPaid() => paidNext = true;
@@ -41,8 +43,9 @@ namespace GSDKUnityLib
 
         public void StartPayAsync(PayInfo info, Action<PayResultInfo> callback)
         {
-            bool paid = TakePaid();
-            callback(new PayResultInfo { Status = paid ? EPayResultStatus.Success : EPayResultStatus.Fail, OrderIDStr = paid ? Guid.NewGuid().ToString("N") : string.Empty });
+            string order = Guid.NewGuid().ToString("N");
+            returnCheckOrder?.Invoke(order);
+            callback(new PayResultInfo { Status = TakePaid() ? EPayResultStatus.Success : EPayResultStatus.Fail, OrderIDStr = order });
         }
 
         public void StartCheckOrderAsync(string order, Action<CheckOrderResultInfo> callback)
