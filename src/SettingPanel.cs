@@ -56,8 +56,10 @@ public class SettingPanel : GPanelBase
 		ServerSaveData.GetInstance().UpdateSaveData((string result) => {
 			if (result.Equals("Error") || (int)JsonMapper.ToObject(result)["status"] != 0) {
 				NoticePanel.GetInstance().Refresh("云存档失败，请稍后再试！");
-			} else if (gcom != null) {
-				Refresh();
+			} else {
+				if (gcom != null) {
+					Refresh();
+				}
 				NoticePanel.GetInstance().Refresh("云存档成功！");
 			}
 		});

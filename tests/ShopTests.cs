@@ -170,6 +170,12 @@ public class ShopTests : Play
 		Assert.Equal("云存档成功！", Text("NoticePanel/text"));
 		string account = Save.account.AccountID;
 		Assert.Equal(account, Text("SettingPanel/account"));
+		Click("NoticePanel/OkBtn");
+		Click("SettingPanel/CloseBtn");
+		Save.AddCoin(1);
+		DateTime saved = Save.account.autoSaveTime = DateTime.Now.AddMinutes(-20);
+		FrameRunner.Run(60);
+		Until(() => Save.account.autoSaveTime > saved);
 
 		FrameRunner.Reset();
 		System.IO.Directory.Delete(dir, true);
@@ -189,9 +195,9 @@ public class ShopTests : Play
 		TypeIn("SettingPanel/account", account);
 		Click("SettingPanel/getBtn");
 		Until(() => Shown("NoticePanel"));
-		Assert.Equal("777", Text("SettingPanel/cloud/coin"));
+		Assert.Equal("778", Text("SettingPanel/cloud/coin"));
 		Click("NoticePanel/OkBtn");
-		Assert.Equal(777, Save.account.coin);
+		Assert.Equal(778, Save.account.coin);
 		Assert.Equal(100, Save.account.diamond);
 		Assert.Equal(1000, Pay);
 		Assert.Equal(account, Save.account.saveaccount);
