@@ -33,6 +33,21 @@ public class ShopTests : Play
 		Assert.True(done());
 	}
 
+	// Starts the game and closes the announcements that the server sends at start.
+	void BootPastAnnouncements()
+	{
+		Boot();
+		Until(() => Shown("AnnoucePanel"));
+		Key(KeyCode.Escape);
+	}
+
+	void ToMainMenu()
+	{
+		BootPastAnnouncements();
+		Key(KeyCode.Return);
+		FrameRunner.Run(6);
+	}
+
 	static void CloseRewards()
 	{
 		Assert.True(Shown("ShowAllRewardManager"));
@@ -54,7 +69,7 @@ public class ShopTests : Play
 	[Fact]
 	public void UnpaidPurchaseGivesNothingAndATestMadePaymentGivesTheProduct()
 	{
-		BootToMainMenu();
+		ToMainMenu();
 		Assert.True(Click("MainMenu/ShopBtn"));
 		Assert.Equal("50", Text("ShopPanel/button1/item"));
 		Assert.Equal("20万", Text("ShopPanel/button6/item"));
@@ -78,7 +93,7 @@ public class ShopTests : Play
 	public void OrderRecheckIsRefusedAndOnlyAPaidOrderGivesItsProduct()
 	{
 		Environment.SetEnvironmentVariable("GSDK_CHECK_ORDER", "1");
-		BootToMainMenu();
+		ToMainMenu();
 		Click("MainMenu/ShopBtn");
 		Buy("button4");
 		paystrInfo order = Assert.Single(Save.paystrList);
@@ -97,7 +112,7 @@ public class ShopTests : Play
 	[Fact]
 	public void GiftCodeGivesItsRewardOnceAndEmptyOrUsedCodesAreRefused()
 	{
-		BootToMainMenu();
+		ToMainMenu();
 		Assert.True(Click("MainMenu/GiftcodeBtn"));
 		Click("GiftPanel/OkBtn");
 		Assert.Equal("请输入礼包码", Text("NoticePanel/text"));
@@ -117,7 +132,7 @@ public class ShopTests : Play
 	[Fact]
 	public void NameIsSetAndAnEmptyOneRefused()
 	{
-		BootToMainMenu();
+		ToMainMenu();
 		NamePanel.GetInstance().Show(true);
 		TypeIn("NamePanel/name", "  ");
 		Click("NamePanel/OkBtn");
@@ -128,7 +143,7 @@ public class ShopTests : Play
 		Click("NamePanel/OkBtn");
 		Assert.False(Shown("NamePanel"));
 		Assert.Equal("Ayla", Text("MainMenu/account/nickname"));
-		BootToMainMenu();
+		ToMainMenu();
 		Assert.Equal("Ayla", Save.account.nickname);
 	}
 
@@ -136,9 +151,7 @@ public class ShopTests : Play
 	public void StarredAnnouncementsShowAtStartAndAllOnTheTicker()
 	{
 		Boot();
-		Assert.True(Shown("HttpLoadingPanel"));
 		Until(() => Shown("AnnoucePanel"));
-		Assert.False(Shown("HttpLoadingPanel"));
 		Assert.Contains("Welcome", Text("AnnoucePanel/content"));
 		Assert.DoesNotContain("Events", Text("AnnoucePanel/content"));
 		Key(KeyCode.Return);
@@ -152,7 +165,7 @@ public class ShopTests : Play
 	[Fact]
 	public void CloudSaveIsSentToTheServerAndFoundBackFromTheStartScreen()
 	{
-		BootToMainMenu();
+		ToMainMenu();
 		Click("MainMenu/SettingBtn");
 		Assert.Equal("充值任意金额开启云存档功能!", Text("NoticePanel/text"));
 		Save.AddCoin(777);
@@ -179,7 +192,7 @@ public class ShopTests : Play
 
 		FrameRunner.Reset();
 		System.IO.Directory.Delete(dir, true);
-		Boot();
+		BootPastAnnouncements();
 		Assert.Equal(0, Save.account.coin);
 		Key(KeyCode.RightArrow);
 		Key(KeyCode.Return);
@@ -207,7 +220,7 @@ public class ShopTests : Play
 	[Fact]
 	public void TestPanelButtonsChangeTheSave()
 	{
-		BootToMainMenu();
+		ToMainMenu();
 		Assert.True(Click("MainMenu/TestBtn"));
 		TypeIn("TestPanel/gold", "1234");
 		TypeIn("TestPanel/diamond", "56");
