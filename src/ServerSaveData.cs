@@ -33,7 +33,7 @@ public class ServerSaveData
 		});
     }
 
-	//取回云存档账号account的存档 回答 {"status":0,"SaveID":n,"data":存档} 没有时status为1
+	//取回云存档账号account的存档 回答 {"status":0,"data":存档} 没有时status为1
 	public void GetSaveData(string account, Action<string> callback)
 	{
 		testHttp.GetInstance().Get(baseurl + "api/getsavedata?Account=" + Uri.EscapeDataString(account), callback);

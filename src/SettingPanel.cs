@@ -88,8 +88,6 @@ public class SettingPanel : GPanelBase
 			cloud.Refresh(save.GetSaveFromNet(jd["data"]));
 			NoticePanel.GetInstance().Refresh("是否用该云存档覆盖本地存档？", true, () => {
 				save.RestoreSave(jd["data"]);
-				save.SetSaveID((int)jd["SaveID"]);
-				save.SetSaveAccount(acc);
 				UIManager.GetInstance().RefershAccount();
 				NoticePanel.GetInstance().Refresh("云存档已恢复！");
 			}, true);

@@ -213,8 +213,7 @@ public class ShopTests : Play
 		Assert.Equal(778, Save.account.coin);
 		Assert.Equal(100, Save.account.diamond);
 		Assert.Equal(1000, Pay);
-		Assert.Equal(account, Save.account.saveaccount);
-		Assert.NotEqual(0, Save.account.saveid);
+		Assert.Equal(account, Save.account.AccountID);
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ public class GameServer
 			saves[args["Account"]] = (saveid, JsonDocument.Parse(args["Data"]).RootElement.GetRawText());
 			return "{\"status\":0,\"SaveID\":" + saveid + "}";
 		case "/api/getsavedata":
-			return saves.TryGetValue(args["Account"], out var save) ? "{\"status\":0,\"SaveID\":" + save.id + ",\"data\":" + save.data + "}" : "{\"status\":1}";
+			return saves.TryGetValue(args["Account"], out var save) ? "{\"status\":0,\"data\":" + save.data + "}" : "{\"status\":1}";
 		}
 		return null;
 	}
