@@ -14,41 +14,41 @@ public class AnnoucePanel : GPanelBase
         return _instance;
     }
 
-	public override void Init(GComponent c)
-	{
-		base.Init(c);
-		ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
-		GObject close = c.GetChild("CloseBtn");
-		close.onClick.Add(Close);
-		control.backBtn = UIManager.GetInstance().AddTvBtnG(close);
-		control.refreshButtonsTable(new List<TVBtnG> { control.backBtn }, 1);
-	}
+    public override void Init(GComponent c)
+    {
+        base.Init(c);
+        ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        GObject close = c.GetChild("CloseBtn");
+        close.onClick.Add(Close);
+        control.backBtn = UIManager.GetInstance().AddTvBtnG(close);
+        control.refreshButtonsTable(new List<TVBtnG> { control.backBtn }, 1);
+    }
 
     public void Refresh(List<Annouce> annoucelist)
     {
-		Show(true);
-		List<string> texts = new List<string>();
-		foreach (Annouce a in annoucelist) {
-			texts.Add(a.title + "\n" + a.content);
-		}
-		gcom.GetChild("content").text = string.Join("\n\n", texts);
+        Show(true);
+        List<string> texts = new List<string>();
+        foreach (Annouce a in annoucelist) {
+            texts.Add(a.title + "\n" + a.content);
+        }
+        gcom.GetChild("content").text = string.Join("\n\n", texts);
     }
 
-	public override void Show(bool b)
-	{
-		if (gcom == null || transform == null) {
-			UIPackage.AddPackage("ui/Lib");
-			GComponent c = UIPackage.CreateObject("Lib", "AnnoucePanel").asCom;
-			GRoot.inst.AddChild(c);
-			Init(c);
-			c.MakeFullScreen();
-		}
-		base.Show(b);
-		if (b) {
-			UIControlG.GetInstance().addUI(transform.gameObject);
-		} else {
-			UIControlG.GetInstance().closeUI(transform.gameObject);
-			Dispose();
-		}
-	}
+    public override void Show(bool b)
+    {
+        if (gcom == null || transform == null) {
+            UIPackage.AddPackage("ui/Lib");
+            GComponent c = UIPackage.CreateObject("Lib", "AnnoucePanel").asCom;
+            GRoot.inst.AddChild(c);
+            Init(c);
+            c.MakeFullScreen();
+        }
+        base.Show(b);
+        if (b) {
+            UIControlG.GetInstance().addUI(transform.gameObject);
+        } else {
+            UIControlG.GetInstance().closeUI(transform.gameObject);
+            Dispose();
+        }
+    }
 }
