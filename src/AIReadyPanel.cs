@@ -45,9 +45,12 @@ public class AIReadyPanel : GPanelBase
         }
     }
 
+    //战斗时竞技场关闭, 主界面隐藏 (同关卡战斗), 结束后回主界面重开竞技场
     void StartBattle()
     {
         Show(false);
+        ArenaPanel.GetInstance().Show(false);
+        MainMenu.GetInstance().gcom.visible = false;
         BattleManager.GetInstance().battletype = BattleType.AI;
         BattleManager.GetInstance().StartBattle();
     }

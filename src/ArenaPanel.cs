@@ -83,12 +83,12 @@ public class ArenaPanel : GPanelBase
         if (b)
         {
             UIControlG.GetInstance().addUI(transform.gameObject);
-            Refresh();
             //首次到达新的最高段位: 领取段位宝箱
             if (GameManager.GetInstance().savedata.account.rank > GameManager.GetInstance().savedata.account.highestRank)
             {
                 RankBoxPanel.GetInstance().Refresh();
             }
+            Refresh();
         }
         else
         {

@@ -1,29 +1,31 @@
+using System;
+using System.Linq;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
 
-// The arena: ranks and their notes, finding an opponent, the AI battle's result, the rank box.
+// The arena: ranks and their notes, finding an opponent, the AI battle and its result, the rank box.
 public class ArenaTests : Play
 {
-	static SaveData Reload()
+	static void RunUntil(Func<bool> done)
 	{
-		SaveData again = new SaveData();
-		again.Init(false);
-		return again;
+		for (int i = 0; i < 3000 && !done(); i++) FrameRunner.Step();
+		Assert.True(done());
 	}
 
-	// Main menu → arena → battle: ChooseEnemyPanel finds an AI team in 3 to 6 seconds, AIReadyPanel starts the AI battle.
+	// Main menu → arena → battle: ChooseEnemyPanel finds an AI team of the player's rank in 3 to 6 seconds,
+	// AIReadyPanel shows both teams and the battle begins against that team.
 	void FindOpponent()
 	{
-		BattleManager.GetInstance().battletype = BattleType.LEVEL;
 		Assert.True(Click("MainMenu/ArenaBtn"));
 		Assert.True(Click("ArenaPanel/BattleBtn"));
 		Assert.True(Shown("ChooseEnemyPanel"));
-		FrameRunner.Run(7);
-		Assert.False(Shown("ChooseEnemyPanel"));
-		Assert.False(Shown("AIReadyPanel"));
+		RunUntil(() => Shown("BattlePanel"));
+		Assert.False(Shown("MainMenu") || Shown("ArenaPanel"));
+		AiInfo enemy = AIReadyPanel.GetInstance().enemyinfo;
+		Assert.Equal((Save.account.rank, 1), (enemy.rank, Save.account.isAIBattling));
 		Assert.Equal(BattleType.AI, BattleManager.GetInstance().battletype);
-		Assert.Equal(Save.account.rank, AIReadyPanel.GetInstance().enemyinfo.rank);
+		Assert.Equal(enemy.teamlist.Count(h => h.id > 0), BattleManager.GetInstance().monsterlist.Count);
 	}
 
 	[Fact]
@@ -48,46 +50,44 @@ public class ArenaTests : Play
 	public void AWinAddsAStarAndANewRankGivesItsBoxOnce()
 	{
 		BootToMainMenu();
+		Save.UpToLvHeroSave(1, 30);
 		Save.AddRankStar();
 		Save.AddRankStar();
 		FindOpponent();
-		Assert.Equal(1, Save.account.isAIBattling);
-
-		BattleManager.GetInstance().EndAIBattle(true);
-		Assert.Equal((2, 0, 0), (Save.account.rank, Save.account.rankstar, Save.account.isAIBattling));
+		RunUntil(() => Shown("BattleWinPanel"));
+		Key(KeyCode.Return);
+		RunUntil(() => Shown("RankBoxPanel"));
 		Assert.Equal(BackMainType.AIWIN, MainMenu.GetInstance().backtype);
+		Assert.False(Shown("BattlePanel"));
+		Assert.Equal("最高段位：Rank 2", Text("ArenaPanel/highest"));
+		Assert.Equal((2, 0, 0, 2), (Save.account.rank, Save.account.rankstar, Save.account.isAIBattling, Save.account.highestRank));
+		Assert.Equal((2000, 40), (Save.account.coin, Save.account.diamond));
 
-		MainMenu.GetInstance().Show(true);   // as the battle scene's unloading ends
-		Assert.True(Shown("ArenaPanel"));
-		Assert.True(Shown("RankBoxPanel"));
-		Assert.Equal((2000, 40, 2), (Save.account.coin, Save.account.diamond, Save.account.highestRank));
+		Key(KeyCode.Return);
+		RunUntil(() => Shown("MopUpPanel"));
+		Assert.Equal(("金币", "钻石"), (Text("MopUpPanel/item1"), Text("MopUpPanel/item2")));
 
-		RankBoxPanel.GetInstance().Show(false);
-		ArenaPanel.GetInstance().Show(false);
+		BootToMainMenu();
 		Assert.True(Click("MainMenu/ArenaBtn"));
 		Assert.False(Shown("RankBoxPanel"));
-		SaveData again = Reload();
-		Assert.Equal((2, 0, 2, 2000, 40), (again.account.rank, again.account.rankstar, again.account.highestRank, again.account.coin, again.account.diamond));
+		Assert.Equal((2, 0, 2000, 40), (Save.account.rank, Save.account.rankstar, Save.account.coin, Save.account.diamond));
 	}
 
 	[Fact]
-	public void LeavingALostAIBattleTakesAStar()
+	public void ALossTakesAStarAndMayOfferTheSendPanel()
 	{
 		BootToMainMenu();
 		Save.AddRankStar();
-		FindOpponent();
-
-		UIPackage.AddPackage("ui/battle");   // the battle's package, as its panels add it
-		PausePanel.GetInstance().Show(true);
-		Assert.True(Click("PausePanel/BackBtn"));
-		Assert.True(Shown("AILosePanel"));
+		FindOpponent();   // the new save's team: one hero at level 1
+		RunUntil(() => Shown("AILosePanel"));
 		Assert.Equal(1, Save.account.rankstar);
 
 		Key(KeyCode.Return);
-		Assert.False(Shown("AILosePanel"));
+		RunUntil(() => Shown("SendPanel"));
+		Assert.False(Shown("BattlePanel"));
+		Assert.True(Shown("ArenaPanel"));
 		Assert.Equal(BackMainType.AILOSE, MainMenu.GetInstance().backtype);
-		SaveData again = Reload();
-		Assert.Equal((1, 0, 0), (again.account.rank, again.account.rankstar, again.account.isAIBattling));
+		Assert.Equal((1, 0, 0), (Save.account.rank, Save.account.rankstar, Save.account.isAIBattling));
 	}
 
 	[Fact]
@@ -99,7 +99,11 @@ public class ArenaTests : Play
 		Save.AddRankStar();
 		Save.SetHighestRank();
 		FindOpponent();
-		Assert.Equal(1, Save.account.isAIBattling);
+		int enemies = BattleManager.GetInstance().monsterlist.Count;
+		Key(KeyCode.Escape);
+		Assert.True(Click("PausePanel/AgainBtn"));
+		RunUntil(() => Shown("BattlePanel"));
+		Assert.Equal(enemies, BattleManager.GetInstance().monsterlist.Count);
 
 		Boot();
 		Assert.Equal((1, 2, 0), (Save.account.rank, Save.account.rankstar, Save.account.isAIBattling));
