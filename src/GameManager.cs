@@ -60,10 +60,52 @@ public class GameManager : MonoBehaviour
 		}
 	}
 
-	//是否进入新手引导
+	//是否进入新手引导：开始存档引导进度 (account.guide) 所到的引导，开始了或正在进行时返回 true
+	//guide[0] 主线：0 开场剧情战斗，1 Guide01，2 Guide02，3 Guide03，4 Guide04，各自结束时加一
+	//主线之后各一次：guide[3] 升星 GuideStage，guide[1] 竞技场 GuideArena，guide[2] 装备 GuideEquip (开始时为1，结束为2)
 	public bool CheckGuide()
 	{
+		List<int> guide = savedata.account.guide;
+		if (guide[0] == 0) {
+			GuideAction.GetInstance().StartGuide();
+			return true;
+		}
+		//其余引导在主界面上开始
+		if (MainMenu.GetInstance().gcom == null || !MainMenu.GetInstance().gcom.visible) {
+			return false;
+		}
+		switch (guide[0]) {
+		case 1:
+			return StartGuide(Guide01.GetInstance());
+		case 2:
+			return StartGuide(Guide02.GetInstance());
+		case 3:
+			return StartGuide(Guide03.GetInstance());
+		case 4:
+			return StartGuide(Guide04.GetInstance());
+		}
+		if (guide[3] < 2) {
+			savedata.SetGuide(guide[0], guide[1], guide[2], 1);
+			return StartGuide(GuideStage.GetInstance());
+		}
+		if (guide[1] == 0) {
+			ArenaPanel.GetInstance().Show(true);
+			return StartGuide(GuideArena.GetInstance());
+		}
+		if (guide[2] < 2) {
+			savedata.SetGuide(guide[0], guide[1], 1, guide[3]);
+			return StartGuide(GuideEquip.GetInstance());
+		}
 		return false;
+	}
+
+	//正在进行的引导不重新开始
+	bool StartGuide(GPanelBase guide)
+	{
+		if (guide.gcom == null) {
+			guide.Show(true);
+		}
+		return true;
 	}
 
 	//战斗失败后推荐 S 级战娘礼包 (hero 为 true 时为单个战娘)，每次充值后推荐一次；推荐时返回 true

@@ -71,6 +71,7 @@ public class Guide01 : GPanelBase
             if (guideIndex >= controls.Count)
             {
                 gcom.GetChildAt(guideIndex - 1).asCom.GetChild("ContinueBtn").visible = false;
+                NamePanel.GetInstance().closeAct = delegate () { NamePanel.GetInstance().closeAct = null; Show(false); GameManager.GetInstance().CheckGuide(); };
                 NamePanel.GetInstance().Show(true);
             }
             else

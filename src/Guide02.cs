@@ -263,6 +263,7 @@ public class Guide02 : GPanelBase
             guideOver = true;
             UIControlG.GetInstance().closeUI(controls[guideIndex-1].gameObject);
             UIPackage.RemovePackage("ui/guide");
+            GuideIndexOver();
             Dispose();
         }
     }

@@ -201,6 +201,8 @@ public class GuideStage : GPanelBase
             guideOver = true;
             UIControlG.GetInstance().closeUI(controls[guideIndex - 1].gameObject);
             UIPackage.RemovePackage("ui/guide");
+            GameManager.GetInstance().savedata.account.guide[3]++;
+            GameManager.GetInstance().savedata.SetGuide(GameManager.GetInstance().savedata.account.guide[0], GameManager.GetInstance().savedata.account.guide[1], GameManager.GetInstance().savedata.account.guide[2], GameManager.GetInstance().savedata.account.guide[3]);
             Dispose();
         }
 

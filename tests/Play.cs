@@ -39,6 +39,7 @@ public abstract class Play : IDisposable
 	protected void BootToMainMenu()
 	{
 		Boot();
+		Save.SetGuide(8888, 1, 2, 2);   // every guide passed, as TestPanel's NoGuide sets it: no guide covers the main menu
 		Key(KeyCode.Return);
 		FrameRunner.Run(6);
 		if (!Shown("MainMenu")) throw new InvalidOperationException("the main menu is not shown");

@@ -34,6 +34,7 @@ public class StartTests : Play
 	public void FirstRunCreatesTheSaveAndTheSecondLoadsIt()
 	{
 		Boot();
+		Save.SetGuide(8888, 1, 2, 2);
 		Assert.True(Shown("StartPanel"));
 		Key(KeyCode.Return);
 		Assert.True(Shown("LoadingPanel"));
@@ -79,6 +80,7 @@ public class StartTests : Play
 	public void KeysMoveTheChoiceAndReturnClicksIt()
 	{
 		Boot();
+		Save.SetGuide(8888, 1, 2, 2);
 		Assert.Equal("startBtn2", Chosen());
 		Key(KeyCode.RightArrow);
 		Assert.Equal("findBackBtn", Chosen());

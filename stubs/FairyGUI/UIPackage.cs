@@ -18,6 +18,7 @@
 //   "text": "...", "icon": "...",                // optional; a loader's icon is its url
 //   "visible": true, "grayed": false, "touchable": true,   // optional, these are the defaults
 //   "value": 0, "max": 100,                      // optional, progress bars
+//   "fillAmount": 1,                             // optional, images
 //   "x": 0, "y": 0, "width": 0, "height": 0,     // optional
 //   "group": "groupName",                        // optional: member of the group sibling of that name
 //   "controllers": [ ... ], "transitions": [ ... ],   // optional, as above (added to a template's ones)
@@ -121,6 +122,7 @@ namespace FairyGUI
             n.touchable = Bool(e, "touchable", true);
             n.value = Num(e, "value", 0);
             n.max = Num(e, "max", 100);
+            n.fillAmount = Num(e, "fillAmount", 1);
             n.x = Num(e, "x", 0);
             n.y = Num(e, "y", 0);
             n.width = Num(e, "width", 0);
