@@ -97,9 +97,16 @@ public class GuideTests : Play
 			(Guide04.GetInstance(), "4,0,0,0", "5,0,0,0"),
 			(GuideStage.GetInstance(), "5,0,0,1", "5,0,0,2"),
 			(GuideArena.GetInstance(), "5,0,0,2", "5,1,0,2"),
-			(GuideEquip.GetInstance(), "5,1,1,2", "5,1,2,2"),
+			(GuideEquip.GetInstance(), "9,1,1,2", "9,1,2,2"),
 		};
 		foreach (var (guide, running, passed) in order) {
+			if (guide == GuideEquip.GetInstance()) {
+				// the equipment opens with the main menu's last unlock, guide[0] 9; its guide comes then
+				Assert.False(Game.CheckGuide());
+				Save.SetGuide(9, 1, 0, 2);
+				MainMenu.GetInstance().Show(true);
+				Assert.Equal(7, MainMenu.GetInstance().GetController("c1").selectedIndex);
+			}
 			string name = guide.GetType().Name;
 			Assert.True(Shown(name), name);
 			Assert.Equal(running, GuideValues);
@@ -126,7 +133,7 @@ public class GuideTests : Play
 		Key(KeyCode.Return);
 		FrameRunner.Run(6);
 		Assert.True(Shown("MainMenu"));
-		Assert.Equal("5,1,2,2", GuideValues);
+		Assert.Equal("9,1,2,2", GuideValues);
 		Assert.Null(UITree.Find("GuideBattlePanel"));
 		foreach (var (guide, _, _) in order) {
 			Assert.Null(UITree.Find(guide.GetType().Name));

@@ -39,11 +39,14 @@ public abstract class Play : IDisposable
 	protected void BootToMainMenu()
 	{
 		Boot();
-		Save.SetGuide(8888, 1, 2, 2);   // every guide passed, as TestPanel's NoGuide sets it: no guide covers the main menu
+		PassGuides();
 		Key(KeyCode.Return);
 		FrameRunner.Run(6);
 		if (!Shown("MainMenu")) throw new InvalidOperationException("the main menu is not shown");
 	}
+
+	// The save as after the guides that a new save plays: none due at the main menu; the equipment not yet open (guide[2] 0).
+	protected static void PassGuides() { Save.SetGuide(5, 1, 0, 2); }
 
 	protected static void Key(KeyCode k)
 	{

@@ -34,7 +34,7 @@ public class StartTests : Play
 	public void FirstRunCreatesTheSaveAndTheSecondLoadsIt()
 	{
 		Boot();
-		Save.SetGuide(8888, 1, 2, 2);
+		PassGuides();
 		Assert.True(Shown("StartPanel"));
 		Key(KeyCode.Return);
 		Assert.True(Shown("LoadingPanel"));
@@ -80,7 +80,7 @@ public class StartTests : Play
 	public void KeysMoveTheChoiceAndReturnClicksIt()
 	{
 		Boot();
-		Save.SetGuide(8888, 1, 2, 2);
+		PassGuides();
 		Assert.Equal("startBtn2", Chosen());
 		Key(KeyCode.RightArrow);
 		Assert.Equal("findBackBtn", Chosen());
