@@ -1,4 +1,3 @@
-using System;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
