@@ -34,6 +34,7 @@ public class StartTests : Play
 	public void FirstRunCreatesTheSaveAndTheSecondLoadsIt()
 	{
 		Boot();
+		PassGuides();
 		Assert.True(Shown("StartPanel"));
 		Key(KeyCode.Return);
 		Assert.True(Shown("LoadingPanel"));
@@ -79,6 +80,7 @@ public class StartTests : Play
 	public void KeysMoveTheChoiceAndReturnClicksIt()
 	{
 		Boot();
+		PassGuides();
 		Assert.Equal("startBtn2", Chosen());
 		Key(KeyCode.RightArrow);
 		Assert.Equal("findBackBtn", Chosen());
