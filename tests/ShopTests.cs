@@ -37,6 +37,7 @@ public class ShopTests : Play
 	void BootPastAnnouncements()
 	{
 		Boot();
+		PassGuides();
 		Until(() => Shown("AnnoucePanel"));
 		Key(KeyCode.Escape);
 	}
@@ -151,6 +152,7 @@ public class ShopTests : Play
 	public void StarredAnnouncementsShowAtStartAndAllOnTheTicker()
 	{
 		Boot();
+		PassGuides();
 		Until(() => Shown("AnnoucePanel"));
 		Assert.Contains("Welcome", Text("AnnoucePanel/content"));
 		Assert.DoesNotContain("Events", Text("AnnoucePanel/content"));
