@@ -44,6 +44,8 @@ public class RankNotePanel : GPanelBase
             gcom.fairyBatching = true;
             gcom.MakeFullScreen();
         }
+        //竞技场指引打开的说明: 打开后继续指引, 指引结束时关闭说明
+        openAct = GuideArena.GetInstance().guideOver ? null : (System.Action)GuideArena.GetInstance().GoOnGuide;
         base.Show(b);
 
         if (b)

@@ -46,6 +46,27 @@ public class ArenaTests : Play
 		Assert.Equal("BattleBtn", Chosen());
 	}
 
+	// The arena's guide opens the rank notes, goes on over them once they are open, and ends on the battle button.
+	[Fact]
+	public void TheArenaGuideGoesOnOverTheRankNotes()
+	{
+		BootToMainMenu();
+		Save.SetGuide(5, 0, 0, 2);
+		MainMenu.GetInstance().Show(true);
+		FrameRunner.Run(3);
+		Key(KeyCode.Return);
+		FrameRunner.Run(3);
+		Key(KeyCode.Return);
+		Assert.True(Shown("RankNotePanel"));
+		FrameRunner.Run(3);
+		Assert.True(Shown("GuideArena/2/ContinueBtn"));
+
+		Key(KeyCode.Return);
+		Assert.False(Shown("RankNotePanel") || Shown("GuideArena"));
+		Assert.Equal("BattleBtn", Chosen());
+		Assert.Equal(1, Save.account.guide[1]);
+	}
+
 	[Fact]
 	public void AWinAddsAStarAndANewRankGivesItsBoxOnce()
 	{
