@@ -152,7 +152,9 @@ public class LevelDetailPanel : GPanelBase
         }
         if (save.account.power < power)
         {
-            NoticePanel.GetInstance().Refresh("体力不足", false);
+            //体力不足时提示购买体力 (商品007)
+            PayProp prop = GSDKpay.GetInstance().getProp(7);
+            NoticePanel.GetInstance().Refresh("体力不足\n是否花费" + prop.ExchangePrice + prop.ExchangeName + "购买\n" + prop.Name, true, () => GSDKpay.GetInstance().CallPay(7));
             return false;
         }
         return true;

@@ -130,9 +130,10 @@ public class BattleTests : Play
 		Save.UsePower(95);
 		OpenChapter1();
 		Assert.True(Click("LevelDetailPanel/details/BattleBtn"));
-		Assert.Equal("体力不足", Text("NoticePanel/text"));
+		Assert.StartsWith("体力不足", Text("NoticePanel/text"));
+		Assert.Contains("150体力", Text("NoticePanel/text"));
 		Assert.False(Shown("LoadingPanel"));
-		Assert.True(Click("NoticePanel/OkBtn"));
+		Assert.True(Click("NoticePanel/CancelBtn"));
 
 		Save.AddPower(20);
 		Save.UpdateLevelSave(1, 1);
