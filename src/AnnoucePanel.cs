@@ -24,8 +24,12 @@ public class AnnoucePanel : GPanelBase
         control.refreshButtonsTable(new List<TVBtnG> { control.backBtn }, 1);
     }
 
+    //只在开始界面弹出 已进入游戏时不再弹出(主界面会接管遥控器) 公告仍在主界面滚动
     public void Refresh(List<Annouce> annoucelist)
     {
+        if (StartPanel.GetInstance().gcom == null) {
+            return;
+        }
         Show(true);
         List<string> texts = new List<string>();
         foreach (Annouce a in annoucelist) {

@@ -165,6 +165,18 @@ public class ShopTests : Play
 	}
 
 	[Fact]
+	public void AnnouncementsComingAfterTheStartScreenLeaveTheRemoteToTheMainMenu()
+	{
+		BootPastAnnouncements();
+		Key(KeyCode.Return);
+		StartPanel.GetInstance().GetAnnouceList();   // the server's answer comes in while the game loads
+		Until(() => Game.AnnounceList.Count > 2);
+		FrameRunner.Run(6);
+		Assert.False(Shown("AnnoucePanel"));
+		Assert.Equal("BattleBtn", Chosen());
+	}
+
+	[Fact]
 	public void CloudSaveIsSentToTheServerAndFoundBackFromTheStartScreen()
 	{
 		ToMainMenu();
