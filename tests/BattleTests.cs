@@ -107,13 +107,14 @@ public class BattleTests : Play
 	public void ALostLevelGivesNothingAndOffersTheHeroGifts()
 	{
 		BootToMainMenu();
+		Save.UpdateLevelSave(1, 3);
 		OpenChapter1();
 		Fight();
 		Assert.Equal("lose", BattleWinPanel.GetInstance().GetControllerNowName("c1"));
-		Assert.Equal(0, Save.GetLevelSave(1).star);
+		Assert.Equal(0, Save.GetLevelSave(2).star);
 		Assert.Equal(0, Save.account.coin);
 		Assert.Equal(94, Save.account.power);
-		Assert.Equal(1, Save.NewLevelID);
+		Assert.Equal(2, Save.NewLevelID);
 		Assert.True(Shown("SendHeroPanel"));
 
 		Assert.True(Click("SendHeroPanel/CloseBtn"));
