@@ -213,6 +213,11 @@ public class BattleManager
         else
         {
             role.rage += 50;
+            //闯关引导：战娘怒气满时说明怒气
+            if (ishero && role.rage >= 100 && Guide02.GetInstance().showPower)
+            {
+                Guide02.GetInstance().GoOnGuide();
+            }
         }
         role.attribute.dps += target.LoseHp(att, false, 100, 0, string.Empty, false, false, false).realdmg;
         yield return new WaitForSeconds(0.5f);
@@ -232,6 +237,12 @@ public class BattleManager
                 int star = 0;
                 if (win)
                 {
+                    //主线引导 5 到 9 (MainMenu.SetUnlockProcess 的解锁) 之间，每首次通过一个新关卡进一步
+                    if (currentlevel.id == gm.savedata.NewLevelID && gm.savedata.account.guide[0] >= 5 && gm.savedata.account.guide[0] < 9)
+                    {
+                        Guide02.GetInstance().GuideIndexOver();
+                        MainMenu.GetInstance().SetUnlockProcess();
+                    }
                     star = Math.Max(1, 3 - herolist.Count(h => h.attribute.hp <= 0));
                     gm.savedata.UpdateLevelSave(currentlevel.id, star);
                     rewards = gm.localdata.GetLevelReward(currentlevel.id);

@@ -64,6 +64,8 @@ public class BattlePanel : GPanelBase
         base.Show(b);
         if (b)
         {
+            //载入战斗时关掉的按键 (召唤引导结束进入战斗) 在战斗开始时恢复
+            UIControlG.CanResponseKeyControlUITV = true;
             UIControlG.GetInstance().addUI(gameObject);
         }
         else

@@ -225,7 +225,7 @@ public class ChooseLevelPanel : GPanelBase
         }
     }
 
-    void CheckGuide()
+    public void CheckGuide()
     {
         UIControlG.CanResponseKeyControlUITV = true;
         if (!Guide02.GetInstance().guideOver)

@@ -61,7 +61,7 @@ public class GameManager : MonoBehaviour
 	}
 
 	//是否进入新手引导：开始存档引导进度 (account.guide) 所到的引导，开始了或正在进行时返回 true
-	//guide[0] 主线：0 开场剧情战斗，1 Guide01，2 Guide02，3 Guide03，4 Guide04，各自结束时加一
+	//guide[0] 主线：0 开场剧情战斗，1 Guide01，2 Guide02，3 Guide03，4 Guide04，各自结束时加一；5 到 9 每首次通过一个新关卡加一 (BattleManager)
 	//主线之后各一次：guide[3] 升星 GuideStage，guide[1] 竞技场 GuideArena；guide[2] 装备 GuideEquip 在 guide[0] 到 9 开放装备后
 	//(MainMenu.SetUnlockProcess)；guide[3]、guide[2] 开始时为1，结束为2
 	public bool CheckGuide()

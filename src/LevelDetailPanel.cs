@@ -60,6 +60,8 @@ public class LevelDetailPanel : GPanelBase
         mopupbtn.onClick.Add(MopUp);
         list.Add(UIManager.GetInstance().AddTvBtnG(mopupbtn));
         control.refreshButtonsTable(list, list.Count, 3);
+        //闯关引导、召唤引导在章节打开后继续，同地图打开后
+        openAct = ChooseLevelPanel.GetInstance().CheckGuide;
     }
 
     public void Refresh(ChapterInfo chapterinfo, ChapterSave chaptersave)
