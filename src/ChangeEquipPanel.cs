@@ -66,6 +66,10 @@ public class ChangeEquipPanel : GPanelBase
         }
         Show(false);
         PowerChangePanel.GetInstance().Refresh(GameManager.GetInstance().GetHeroAttribute(save.GetHeroSave(heroid)).fightpower - oldPower);
+        if (!GuideEquip.GetInstance().guideOver)//装备引导 战斗力提示播完后继续
+        {
+            PowerChangePanel.GetInstance().closeAct = () => { PowerChangePanel.GetInstance().closeAct = null; GuideEquip.GetInstance().GoOnGuide(); };
+        }
     }
 
     public override void Show(bool b)

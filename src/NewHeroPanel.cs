@@ -51,6 +51,11 @@ public class NewHeroPanel : GPanelBase
             skillobj.text = skill.name;
             skillobj.asCom.GetController("c1").selectedIndex = openlist[i] ? 0 : 1;
         }
+        //召唤引导：展示召唤到的战娘后继续
+        if (!Guide03.GetInstance().guideOver)
+        {
+            Guide03.GetInstance().GoOnGuide();
+        }
     }
 
     public void onBackBtn()

@@ -293,6 +293,9 @@ public class ShowAllRewardManager : GPanelBase
 			if (GuideEquip.GetInstance ().transform != null && !GuideEquip.GetInstance ().guideOver) {
 				GuideEquip.GetInstance ().GoOnGuide ();
 			}
+			if (GuideStage.GetInstance ().transform != null && !GuideStage.GetInstance ().guideOver) {
+				GuideStage.GetInstance ().GoOnGuide ();
+			}
 		}
 	}
 }

@@ -106,6 +106,10 @@ public class TeamPanel:GPanelBase {
         PowerChangePanel.GetInstance().Refresh(GameManager.GetInstance().GetFightPower() - oldPower);
 		RefreshAll ();
 		RefreshAttribute (heroid);
+		if (!Guide03.GetInstance().guideOver)//召唤引导 上阵提示播完后继续
+		{
+			PowerChangePanel.GetInstance().closeAct = () => { PowerChangePanel.GetInstance().closeAct = null; Guide03.GetInstance().GoOnGuide(); };
+		}
 	}
 	
 	/// <summary>
