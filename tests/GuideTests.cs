@@ -68,10 +68,104 @@ public class GuideTests : Play
 		Assert.Equal("1,0,0,0", GuideValues);
 
 		// the name given, Guide01 ends and the level guide begins
-		NamePanel.GetInstance().closeAct();
+		UITree.Find("NamePanel/name").text = "Alice";
+		Assert.True(Click("NamePanel/OkBtn"));
+		Assert.Equal("Alice", Save.account.nickname);
 		Assert.Equal("2,0,0,0", GuideValues);
 		Assert.Null(UITree.Find("Guide01"));
 		Assert.True(Shown("Guide02"));
+	}
+
+	// Plays a guide as the player does: Return on its pages and on the reward screens, until it ends.
+	static void PlayGuide(GPanelBase guide)
+	{
+		for (int i = 0; i < 3600 && guide.gcom != null; i++) {
+			if (i % 20 == 0 && (guide.gcom.visible || Shown("ShowAllRewardManager"))) Key(KeyCode.Return);
+			else FrameRunner.Step();
+		}
+		Assert.Null(guide.gcom);
+	}
+
+	static void RunUntil(string shown)
+	{
+		for (int i = 0; i < 3600 && !Shown(shown); i++) FrameRunner.Step();
+		Assert.True(Shown(shown), shown);
+	}
+
+	// A level of the chapter shown, to its result screen.
+	static void Fight(int level)
+	{
+		Assert.True(Click("LevelDetailPanel/level" + level));
+		Assert.True(Click("LevelDetailPanel/details/BattleBtn"));
+		RunUntil("BattleWinPanel");
+	}
+
+	[Fact]
+	public void TheLevelRecruitAndTrainingGuidesRunThroughTheirScreens()
+	{
+		// the first level is won by a new save's hero, her rage explained on the way
+		BootWithGuide(2, 0, 0, 0);
+		PlayGuide(Guide02.GetInstance());
+		Assert.Equal(3, Save.GetLevelSave(1).star);
+		Assert.Equal("3,0,0,0", GuideValues);
+		RunUntil("Guide03");
+
+		// a free recruit, the leader on place 5, then the second level
+		PlayGuide(Guide03.GetInstance());
+		Assert.Equal("4,0,0,0", GuideValues);
+		Assert.NotNull(Save.GetHeroSave(2));
+		Assert.Equal(1, Save.account.teamlist[4]);
+		Assert.Equal(2, BattleManager.GetInstance().currentlevel.id);
+		RunUntil("BattleWinPanel");
+		Assert.True(Click("BattleWinPanel/BackBtn"));
+		RunUntil("Guide04");
+
+		// the first training, quickly completed
+		PlayGuide(Guide04.GetInstance());
+		Assert.Equal("5,0,0,0", GuideValues);
+		Assert.Equal(2, Save.GetHeroSave(1).lv);
+	}
+
+	[Fact]
+	public void TheStarArenaAndEquipmentGuidesRunThroughTheirScreens()
+	{
+		BootWithGuide(5, 0, 0, 0);
+		PlayGuide(GuideStage.GetInstance());
+		Assert.Equal("5,0,0,2", GuideValues);
+		Assert.Equal(2, Save.GetHeroSave(1).step);
+		Assert.True(Click("PubPanel/CloseBtn"));
+		MainMenu.GetInstance().Show(true); // as back from a battle
+		PlayGuide(GuideArena.GetInstance());
+		Assert.Equal("5,1,0,2", GuideValues);
+		Assert.Null(UITree.Find("RankNotePanel"));
+		Assert.Equal("BattleBtn", Chosen());
+		Assert.True(Click("ArenaPanel/CloseBtn"));
+
+		// each first win of a new level opens the next part of the main menu, up to the equipment
+		Save.UpToLvHeroSave(1, 30);
+		Assert.True(Click("MainMenu/BattleBtn"));
+		FrameRunner.Run(1);
+		Assert.True(Click("ChooseLevelPanel/MapList/#0/scaler/chapterBtn1"));
+		Fight(1);
+		Assert.Equal("6,1,0,2", GuideValues);
+		Assert.Equal(3, MainMenu.GetInstance().GetController("c1").selectedIndex);
+		Assert.True(Click("BattleWinPanel/BackBtn"));
+		RunUntil("LevelDetailPanel");
+		Fight(1);
+		Assert.Equal("6,1,0,2", GuideValues);
+		Save.SetGuide(8, 1, 0, 2);
+		Assert.True(Click("BattleWinPanel/BackBtn"));
+		RunUntil("LevelDetailPanel");
+		Fight(2);
+		Assert.Equal("9,1,0,2", GuideValues);
+
+		// the equipment guide comes when the main menu shows next: a free weapon worn by the leader
+		Boot();
+		Key(KeyCode.Return);
+		FrameRunner.Run(6);
+		PlayGuide(GuideEquip.GetInstance());
+		Assert.Equal("9,1,2,2", GuideValues);
+		Assert.Equal(1, Save.GetEquipSaveListByType(EquipType.Arms)[0].host);
 	}
 
 	[Fact]
