@@ -38,6 +38,8 @@ public class EquipPanel : GPanelBase
             pagebtns.Add(UIManager.GetInstance().AddTvBtnG(btn));
         }
         pieceBtn = pagebtns[4].gobj;
+        //页按钮下方没有格子时 下键选最近的格子
+        control.IrregularArray = true;
     }
 
     //切换页 列出该页的装备或碎片 (新得的碎片在前)

@@ -114,6 +114,11 @@ public class HeroPanel : GPanelBase
             UIControlG.GetInstance().closeUI(transform.gameObject);
             UIPackage.RemovePackage("ui/hero");
             Dispose();
+            //换了装备：打开本界面的队伍界面刷新
+            if (TeamPanel.GetInstance().transform)
+            {
+                TeamPanel.GetInstance().RefreshAll();
+            }
         }
     }
 }

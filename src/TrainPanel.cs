@@ -77,6 +77,12 @@ public class TrainPanel : GPanelBase
         {
             UIControlG.GetInstance().closeUI(transform.gameObject);
             Dispose();
+            //训练改了等级：主界面和打开本界面的队伍界面刷新
+            MainMenu.GetInstance().RefreshHero();
+            if (TeamPanel.GetInstance().transform)
+            {
+                TeamPanel.GetInstance().RefreshAll();
+            }
         }
     }
 }

@@ -47,7 +47,10 @@ public class EquipTests : Play
 		Save.AddEquipPiece(1, 7);     // needs 5
 		Save.AddEquipPiece(3, 4);     // needs 10
 		Click("MainMenu/EquipBtn");
-		Click("EquipPanel/page4");
+		for (int i = 0; i < 4; i++) Key(KeyCode.RightArrow);
+		Key(KeyCode.Return);
+		Key(KeyCode.DownArrow);                                              // to the nearest piece below the pieces' page
+		Assert.Equal("EquipItem", Chosen());
 		Assert.Equal("Arms A-1碎片", Text("EquipPanel/itemlist/#0/title"));   // the newest pieces first
 		Assert.Equal("4/10", Text("EquipPanel/itemlist/#0/count"));
 

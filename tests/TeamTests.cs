@@ -79,6 +79,24 @@ public class TeamTests : Play
 		Assert.Equal(1, Page("DirChoosePanel", "c1"));
 		Key(KeyCode.LeftArrow);
 		Assert.False(Shown("DirChoosePanel"));
+
+		// what the hero panel and the training change shows on the team when they close
+		Save.AddEquipById(1);
+		Click("HeroPanel/detail/equip1");
+		Click("ChangeEquipPanel/itemlist/#0");
+		Key(KeyCode.Escape);
+		Assert.Equal("52", Text("TeamPanel/detail/Att"));
+		AssertPower();
+		Key(KeyCode.Return);
+		Key(KeyCode.RightArrow);
+		Click("TrainPanel/pos1");
+		Click("TrainPanel/pos1");
+		Click("ChooseHeroPanel/herolist/#0");
+		Click("NoticePanel/OkBtn");
+		TrainDetailPanel.GetInstance().QuickBtnAction(true);
+		Click("TrainPanel/CloseBtn");
+		Assert.Equal("Lv2", Text("TeamPanel/detail/lv"));
+		AssertPower();
 	}
 
 	[Fact]

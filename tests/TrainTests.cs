@@ -64,6 +64,9 @@ public class TrainTests : Play
 		FrameRunner.Run(2);
 		Click("TrainHeroPanel/SureBtn");
 		Assert.True(Shown("UnlockSkillPanel"));
+		Click("UnlockSkillPanel/SureBtn");
+		Click("TrainPanel/CloseBtn");
+		Assert.Equal("Lv10", MainMenu.GetInstance().herolist.Find(h => h.heroid == 1).gcom.GetChild("lv").text);
 	}
 
 	[Fact]
