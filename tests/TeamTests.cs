@@ -93,8 +93,11 @@ public class TeamTests : Play
 		Click("TrainPanel/pos1");
 		Click("ChooseHeroPanel/herolist/#0");
 		Click("NoticePanel/OkBtn");
-		TrainDetailPanel.GetInstance().QuickBtnAction(true);
-		Click("TrainPanel/CloseBtn");
+		Save.AddDiamond(2);
+		Click("TrainDetailPanel/QuickBtn");
+		FrameRunner.Run(2);
+		Click("TrainHeroPanel/SureBtn");
+		Key(KeyCode.Escape);
 		Assert.Equal("Lv2", Text("TeamPanel/detail/lv"));
 		AssertPower();
 	}
