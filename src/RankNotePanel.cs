@@ -32,16 +32,6 @@ public class RankNotePanel : GPanelBase
             note += "\n";
         }
         c.GetChild("note").text = note;
-        openAct = CheckGuide;
-    }
-
-    //竞技场引导：说明打开后继续
-    void CheckGuide()
-    {
-        if (!GuideArena.GetInstance().guideOver)
-        {
-            GuideArena.GetInstance().GoOnGuide();
-        }
     }
 
     public override void Show(bool b)
