@@ -135,6 +135,7 @@ public class MainMenu : GPanelBase {
 		SetUnlockProcess();
 		RefreshRedPoint();
 		control.onPanelBack = this.RefreshRedPoint;
+		control.onPanelBack += () => GameManager.GetInstance().CheckGuide();//回到主界面时开始到期的引导
 
 		if (GSDKpay.IsInternalNetwork && !GameManager.isLocalGift()) {
 			gcom.GetChild ("GiftcodeBtn").visible = false;

@@ -133,8 +133,9 @@ public class GuideTests : Play
 		PlayGuide(GuideStage.GetInstance());
 		Assert.Equal("5,0,0,2", GuideValues);
 		Assert.Equal(2, Save.GetHeroSave(1).step);
+		// back on the main menu (as after a won level's map too), the next guide due comes at once
 		Assert.True(Click("PubPanel/CloseBtn"));
-		MainMenu.GetInstance().Show(true); // as back from a battle
+		Assert.True(Shown("GuideArena"));
 		PlayGuide(GuideArena.GetInstance());
 		Assert.Equal("5,1,0,2", GuideValues);
 		Assert.Null(UITree.Find("RankNotePanel"));
