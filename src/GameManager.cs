@@ -331,8 +331,7 @@ public class GameManager : MonoBehaviour
 			Reward reward = r;
 			if (r.type == RewardType.ArmsEquipPiece || r.type == RewardType.ArmorEquipPiece || r.type == RewardType.OrnamentsEquipPiece) {
 				EquipType type = r.type == RewardType.ArmsEquipPiece ? EquipType.Arms : (r.type == RewardType.ArmorEquipPiece ? EquipType.Armor : EquipType.Ornaments);
-				List<EquipInfo> equips = localdata.GetEquipInfoListByTypeAndQuality(type, (Quality)r.id);
-				reward = new Reward(RewardType.EquipPiece, equips[Random.Range(0, equips.Count)].id, r.count);
+				reward = new Reward(RewardType.EquipPiece, savedata.PubEquipByTypeAndQuality(type, (Quality)r.id).id, r.count);
 			}
 			bool isnew = (reward.type == RewardType.Hero && savedata.GetHeroSave(reward.id) == null)
 				|| (reward.type == RewardType.Equip && savedata.GetEquipSave(reward.id) == null);
