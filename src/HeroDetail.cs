@@ -18,8 +18,14 @@ public class HeroDetail : GPanelBase
         gcom.GetChild("Def").text = att.def.ToString();
         gcom.GetChild("Move").text = att.speed.ToString();
         gcom.GetChild("fightpower").text = att.fightpower.ToString();
+        RefreshSkills(gcom, save);
+    }
 
-        List<bool> open = GameManager.GetInstance().GetHeroSkillOpenStat(heroid, save.lv, save.step);
+    //技能 skill1.. 的图标、名字和是否已开启 (获得战娘界面同样)
+    public static void RefreshSkills(GComponent gcom, HeroSave save)
+    {
+        HeroInfo info = save.GetInfo();
+        List<bool> open = GameManager.GetInstance().GetHeroSkillOpenStat(save.id, save.lv, save.step);
         for (int i = 0; i < info.skilllist.Count; i++)
         {
             SkillInfo skill = GameManager.GetInstance().localdata.GetSkillInfo(info.skilllist[i]);

@@ -41,16 +41,7 @@ public class NewHeroPanel : GPanelBase
         gcom.GetChild("title").text = info.titletext;
         SetControllerState("c1", (int)info.quality);
         gcom.GetChild("step").asCom.GetController("c1").selectedIndex = herosave.step;
-
-        List<bool> openlist = GameManager.GetInstance().GetHeroSkillOpenStat(herosave.id, herosave.lv, herosave.step);
-        for (int i = 0; i < info.skilllist.Count; i++)
-        {
-            SkillInfo skill = GameManager.GetInstance().localdata.GetSkillInfo(info.skilllist[i]);
-            GObject skillobj = gcom.GetChild("skill" + (i + 1));
-            skillobj.icon = "ui://Lib/" + skill.icon;
-            skillobj.text = skill.name;
-            skillobj.asCom.GetController("c1").selectedIndex = openlist[i] ? 0 : 1;
-        }
+        HeroDetail.RefreshSkills(gcom, herosave);
         //召唤引导：展示召唤到的战娘后继续
         if (!Guide03.GetInstance().guideOver)
         {
