@@ -11,9 +11,6 @@ namespace FairyGUI
         readonly List<EventCallback0> calls = new List<EventCallback0>();
 
         public void Add(EventCallback0 callback) { calls.Remove(callback); calls.Add(callback); }
-        public void Remove(EventCallback0 callback) => calls.Remove(callback);
-        public void Set(EventCallback0 callback) { calls.Clear(); Add(callback); }
-        public void Clear() => calls.Clear();
         public void Call() { foreach (var c in calls.ToArray()) c(); }
     }
 

@@ -86,7 +86,6 @@ namespace UnityEngine
             if (!asset) FrameRunner.objects.Add(this);
         }
 
-        public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
         public void SetActive(bool value)
