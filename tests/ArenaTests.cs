@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using FairyGUI;
 using UnityEngine;
@@ -7,12 +6,6 @@ using Xunit;
 // The arena: ranks and their notes, finding an opponent, the AI battle and its result, the rank box.
 public class ArenaTests : Play
 {
-	static void RunUntil(Func<bool> done)
-	{
-		for (int i = 0; i < 3000 && !done(); i++) FrameRunner.Step();
-		Assert.True(done());
-	}
-
 	// Main menu → arena → battle: ChooseEnemyPanel finds an AI team of the player's rank in 3 to 6 seconds,
 	// AIReadyPanel shows both teams and the battle begins against that team.
 	void FindOpponent()
@@ -20,7 +13,7 @@ public class ArenaTests : Play
 		Assert.True(Click("MainMenu/ArenaBtn"));
 		Assert.True(Click("ArenaPanel/BattleBtn"));
 		Assert.True(Shown("ChooseEnemyPanel"));
-		RunUntil(() => Shown("BattlePanel"));
+		RunUntil(() => Shown("BattlePanel"), 100);
 		Assert.False(Shown("MainMenu") || Shown("ArenaPanel"));
 		AiInfo enemy = AIReadyPanel.GetInstance().enemyinfo;
 		Assert.Equal((Save.account.rank, 1), (enemy.rank, Save.account.isAIBattling));
@@ -75,9 +68,9 @@ public class ArenaTests : Play
 		Save.AddRankStar();
 		Save.AddRankStar();
 		FindOpponent();
-		RunUntil(() => Shown("BattleWinPanel"));
+		RunUntil(() => Shown("BattleWinPanel"), 100);
 		Key(KeyCode.Return);
-		RunUntil(() => Shown("RankBoxPanel"));
+		RunUntil(() => Shown("RankBoxPanel"), 100);
 		Assert.Equal(BackMainType.AIWIN, MainMenu.GetInstance().backtype);
 		Assert.False(Shown("BattlePanel"));
 		Assert.Equal("最高段位：Rank 2", Text("ArenaPanel/highest"));
@@ -85,7 +78,7 @@ public class ArenaTests : Play
 		Assert.Equal((2000, 40), (Save.account.coin, Save.account.diamond));
 
 		Key(KeyCode.Return);
-		RunUntil(() => Shown("MopUpPanel"));
+		RunUntil(() => Shown("MopUpPanel"), 100);
 		Assert.Equal(("金币", "钻石"), (Text("MopUpPanel/item1"), Text("MopUpPanel/item2")));
 
 		BootToMainMenu();
@@ -100,11 +93,11 @@ public class ArenaTests : Play
 		BootToMainMenu();
 		Save.AddRankStar();
 		FindOpponent();   // the new save's team: one hero at level 1
-		RunUntil(() => Shown("AILosePanel"));
+		RunUntil(() => Shown("AILosePanel"), 100);
 		Assert.Equal(1, Save.account.rankstar);
 
 		Key(KeyCode.Return);
-		RunUntil(() => Shown("SendPanel"));
+		RunUntil(() => Shown("SendPanel"), 100);
 		Assert.False(Shown("BattlePanel"));
 		Assert.True(Shown("ArenaPanel"));
 		Assert.Equal(BackMainType.AILOSE, MainMenu.GetInstance().backtype);
@@ -123,7 +116,7 @@ public class ArenaTests : Play
 		int enemies = BattleManager.GetInstance().monsterlist.Count;
 		Key(KeyCode.Escape);
 		Assert.True(Click("PausePanel/AgainBtn"));
-		RunUntil(() => Shown("BattlePanel"));
+		RunUntil(() => Shown("BattlePanel"), 100);
 		Assert.Equal(enemies, BattleManager.GetInstance().monsterlist.Count);
 
 		Boot();

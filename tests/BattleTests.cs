@@ -1,4 +1,3 @@
-using System;
 using FairyGUI;
 using UnityEngine;
 using Xunit;
@@ -6,16 +5,6 @@ using Xunit;
 public class BattleTests : Play
 {
 	const string Chapter1 = "ChooseLevelPanel/MapList/#0/scaler/chapterBtn1";
-
-	static void RunUntil(Func<bool> done, float seconds = 90)
-	{
-		bool ok = done();
-		for (int i = 0; i < seconds * 30 && !ok; i++) {
-			FrameRunner.Step();
-			ok = done();
-		}
-		Assert.True(ok);
-	}
 
 	// The map (at the newest level), then chapter 1 of map 1 with its levels.
 	static void OpenChapter1()

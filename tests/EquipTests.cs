@@ -5,15 +5,6 @@ using Xunit;
 // The equipment screen, composing pieces, and wearing equipment from the hero panel, played from the main menu.
 public class EquipTests : Play
 {
-	static int Ctrl(string path, string name) { return UITree.Find(path).asCom.GetController(name).selectedIndex; }
-
-	static SaveData Reload()
-	{
-		SaveData again = new SaveData();
-		again.Init(false);
-		return again;
-	}
-
 	[Fact]
 	public void EquipmentScreenPagesByTypeAndDetails()
 	{
@@ -24,7 +15,7 @@ public class EquipTests : Play
 		Assert.Equal(Game.localdata.equiplist.Count, UITree.Find("EquipPanel/itemlist").asCom.numChildren);
 
 		Assert.True(Click("EquipPanel/page3"));
-		Assert.Equal(3, Ctrl("EquipPanel", "c1"));
+		Assert.Equal(3, Page("EquipPanel", "c1"));
 		GComponent list = UITree.Find("EquipPanel/itemlist").asCom;
 		Assert.Equal(Save.GetEquipSaveListByType(EquipType.Ornaments).Count, list.numChildren);
 		Assert.Equal(Game.localdata.GetEquipInfo(13).name, list.GetChildAt(0).asCom.GetChild("title").text);
@@ -129,15 +120,15 @@ public class EquipTests : Play
 	public void HeroButtonRedPointWhileATeamHeroHasAnEmptyPlaceAndAFreeEquipmentFits()
 	{
 		BootToMainMenu();
-		Assert.Equal(0, Ctrl("MainMenu/HeroBtn", "redpoint"));
+		Assert.Equal(0, Page("MainMenu/HeroBtn", "redpoint"));
 		Save.AddEquipById(1);
 		MainMenu.GetInstance().RefreshRedPoint();
-		Assert.Equal(1, Ctrl("MainMenu/HeroBtn", "redpoint"));
+		Assert.Equal(1, Page("MainMenu/HeroBtn", "redpoint"));
 
 		Save.WearEquipToHeroPos(1, 1, 1);
 		Save.AddEquipById(2);
 		Save.GetHeroByID(2);                                                  // not in the team: no red point for it
 		MainMenu.GetInstance().RefreshRedPoint();
-		Assert.Equal(0, Ctrl("MainMenu/HeroBtn", "redpoint"));
+		Assert.Equal(0, Page("MainMenu/HeroBtn", "redpoint"));
 	}
 }

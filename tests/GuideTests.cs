@@ -86,18 +86,12 @@ public class GuideTests : Play
 		Assert.Null(guide.gcom);
 	}
 
-	static void RunUntil(string shown)
-	{
-		for (int i = 0; i < 3600 && !Shown(shown); i++) FrameRunner.Step();
-		Assert.True(Shown(shown), shown);
-	}
-
 	// A level of the chapter shown, to its result screen.
 	static void Fight(int level)
 	{
 		Assert.True(Click("LevelDetailPanel/level" + level));
 		Assert.True(Click("LevelDetailPanel/details/BattleBtn"));
-		RunUntil("BattleWinPanel");
+		RunUntil(() => Shown("BattleWinPanel"), 120);
 	}
 
 	[Fact]
@@ -108,7 +102,7 @@ public class GuideTests : Play
 		PlayGuide(Guide02.GetInstance());
 		Assert.Equal(3, Save.GetLevelSave(1).star);
 		Assert.Equal("3,0,0,0", GuideValues);
-		RunUntil("Guide03");
+		RunUntil(() => Shown("Guide03"), 120);
 
 		// a free recruit, the leader on place 5, then the second level
 		PlayGuide(Guide03.GetInstance());
@@ -116,9 +110,9 @@ public class GuideTests : Play
 		Assert.NotNull(Save.GetHeroSave(2));
 		Assert.Equal(1, Save.account.teamlist[4]);
 		Assert.Equal(2, BattleManager.GetInstance().currentlevel.id);
-		RunUntil("BattleWinPanel");
+		RunUntil(() => Shown("BattleWinPanel"), 120);
 		Assert.True(Click("BattleWinPanel/BackBtn"));
-		RunUntil("Guide04");
+		RunUntil(() => Shown("Guide04"), 120);
 
 		// the first training, quickly completed
 		PlayGuide(Guide04.GetInstance());
@@ -151,12 +145,12 @@ public class GuideTests : Play
 		Assert.Equal("6,1,0,2", GuideValues);
 		Assert.Equal(3, MainMenu.GetInstance().GetController("c1").selectedIndex);
 		Assert.True(Click("BattleWinPanel/BackBtn"));
-		RunUntil("LevelDetailPanel");
+		RunUntil(() => Shown("LevelDetailPanel"), 120);
 		Fight(1);
 		Assert.Equal("6,1,0,2", GuideValues);
 		Save.SetGuide(8, 1, 0, 2);
 		Assert.True(Click("BattleWinPanel/BackBtn"));
-		RunUntil("LevelDetailPanel");
+		RunUntil(() => Shown("LevelDetailPanel"), 120);
 		Fight(2);
 		Assert.Equal("9,1,0,2", GuideValues);
 

@@ -71,4 +71,25 @@ public abstract class Play : IDisposable
 	protected static string Text(string path) { return UITree.Find(path).text; }
 
 	protected static string Chosen() { return UIControlG.NowShowControlUITV.nowBtn.gobj.name; }
+
+	protected static int Page(string path, string controller) { return UITree.Find(path).asCom.GetController(controller).selectedIndex; }
+
+	// Runs frames until done, for at most that many seconds of game time.
+	protected static void RunUntil(Func<bool> done, float seconds = 90)
+	{
+		bool ok = done();
+		for (int i = 0; i < seconds * 30 && !ok; i++) {
+			FrameRunner.Step();
+			ok = done();
+		}
+		Xunit.Assert.True(ok);
+	}
+
+	// The save as read again from its file.
+	protected static SaveData Reload()
+	{
+		SaveData again = new SaveData();
+		again.Init(false);
+		return again;
+	}
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FairyGUI;
 using UnityEngine;
 using Xunit;
 
@@ -12,11 +11,6 @@ public class PubTests : Play
 		Save.AddCoin(coin);
 		Save.AddDiamond(diamond);
 		Assert.True(Click("MainMenu/PubBtn"));
-	}
-
-	static int Page(string path, string controller)
-	{
-		return UITree.Find(path).asCom.GetController(controller).selectedIndex;
 	}
 
 	// Presses the remote's OK on the panel shown on top, after its animations.

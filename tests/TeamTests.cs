@@ -5,8 +5,6 @@ using Xunit;
 
 public class TeamTests : Play
 {
-	static int Page(string path, string controller) { return UITree.Find(path).asCom.GetController(controller).selectedIndex; }
-
 	static List<int> Team() { return Save.account.teamlist; }
 
 	void AssertPower()

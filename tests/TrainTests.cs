@@ -8,13 +8,6 @@ public class TrainTests : Play
 {
 	static string Page(string path) => UITree.Find(path).asCom.GetController(path.StartsWith("MainMenu") ? "redpoint" : "c1").selectedPage;
 
-	static SaveData Reload()
-	{
-		SaveData again = new SaveData();
-		again.Init(false);
-		return again;
-	}
-
 	// Opens the training ground, unlocks the free first place and starts training hero 1 there.
 	void StartTraining()
 	{
