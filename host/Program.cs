@@ -52,7 +52,7 @@ static class Program
 					continue;
 				}
 				// game time runs on, taking up to a second of real time, so that the game server's answers come in
-				int frames = (int)Math.Ceiling(seconds / FrameRunner.FrameLength - 0.001);
+				int frames = FrameRunner.Frames(seconds);
 				for (int i = 0; i < frames; i++) {
 					FrameRunner.Step();
 					System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1.0 / Math.Max(frames, 30)));

@@ -39,7 +39,10 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        public static void Run(float seconds) => Step((int)Math.Ceiling(seconds / FrameLength - 0.001));
+        public static void Run(float seconds) => Step(Frames(seconds));
+
+        // The frames that make up that much game time.
+        public static int Frames(float seconds) => (int)Math.Ceiling(seconds / FrameLength - 0.001);
 
         public static void PressKey(KeyCode key) => Input.pending.Add(key);
 
