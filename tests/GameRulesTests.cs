@@ -5,15 +5,9 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The game and its save are process-wide (GameManager singleton, PERSISTENT_DATA_PATH): run alone.
-[CollectionDefinition("Game rules", DisableParallelization = true)]
-public class GameRulesCollection { }
-
 // GameManager.ToGetReward applies rewards through SaveData and returns the steps that ShowAllRewardManager shows.
-[Collection("Game rules")]
-public class GameRulesTests : IDisposable
+public class GameRulesTests : Play
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), "gamerules-" + Guid.NewGuid().ToString("N"));
     readonly GameManager game;
     SaveData save => game.savedata;
 
@@ -24,24 +18,10 @@ public class GameRulesTests : IDisposable
         game = new GameObject("Main Camera").AddComponent<GameManager>();   // Awake: tables and a new save
     }
 
-    public void Dispose()
-    {
-        FrameRunner.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", null);
-        Directory.Delete(dir, true);
-    }
-
     List<RewardProcess> Get(RewardType type, int id, int count) =>
         game.ToGetReward(new List<Reward> { new Reward(type, id, count) }, true);
 
     static string Steps(List<RewardProcess> steps) => string.Join(" ", steps.Select(p => p.actiontype));
-
-    SaveData Reload()
-    {
-        SaveData again = new SaveData();
-        again.Init(false);
-        return again;
-    }
 
     [Fact]
     public void NewHeroThenDuplicateRaisesItsStepAndOpensASkill()

@@ -3,19 +3,10 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The save folder is a process-wide setting and GameManager a singleton: run alone.
-[CollectionDefinition("save", DisableParallelization = true)]
-public class SaveCollection { }
-
 // The save as the game keeps it: each test plays in a fresh save folder.
-[Collection("save")]
-public class SaveDataTests : IDisposable
+public class SaveDataTests : Play
 {
-	readonly string dir = Path.Combine(Path.GetTempPath(), "save-" + Guid.NewGuid().ToString("N"));
-
 	public SaveDataTests() { Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir); }
-
-	public void Dispose() { Directory.Delete(dir, true); }
 
 	// Starts the game as Unity would (GameManager on "Main Camera": its Awake loads the save) and gives its save.
 	static SaveData Start()
