@@ -78,7 +78,7 @@ public abstract class Play : IDisposable
 	protected static void RunUntil(Func<bool> done, float seconds = 90)
 	{
 		bool ok = done();
-		for (int i = 0; i < seconds * 30 && !ok; i++) {
+		for (int i = 0; i < FrameRunner.Frames(seconds) && !ok; i++) {
 			FrameRunner.Step();
 			ok = done();
 		}
