@@ -259,6 +259,7 @@ public class BattleManager
                 }
                 break;
             case BattleType.AI:
+                SaveAIResult(win);
                 if (win)
                 {
                     BattleWinPanel.GetInstance().Refresh(true, 0, new List<Reward>());
@@ -312,8 +313,8 @@ public class BattleManager
         LoadingPanel.GetInstance().UnloadScene(() => MainMenu.GetInstance().Show(true));
     }
 
-    //竞技场战斗的结果 (battletype 为 AI): 胜利加一颗段位星, 失败减一颗; 回主界面重开竞技场
-    public void EndAIBattle(bool win)
+    //竞技场战斗的结果 (battletype 为 AI) 在战斗结束时存档: 胜利加一颗段位星, 失败减一颗
+    void SaveAIResult(bool win)
     {
         if (win)
         {
@@ -324,6 +325,15 @@ public class BattleManager
             GameManager.GetInstance().savedata.MinusRankStar();
         }
         GameManager.GetInstance().savedata.IsAIBattling(false);
+    }
+
+    //结果界面返回: 回主界面重开竞技场; 暂停中退出的战斗这时才存结果
+    public void EndAIBattle(bool win)
+    {
+        if (GameManager.GetInstance().savedata.account.isAIBattling == 1)
+        {
+            SaveAIResult(win);
+        }
         MainMenu.GetInstance().backtype = win ? BackMainType.AIWIN : BackMainType.AILOSE;
         EndBattle();
         LoadingPanel.GetInstance().UnloadScene(() => { MainMenu.GetInstance().Show(true); });

@@ -35,13 +35,14 @@ public class GameManager : MonoBehaviour
 		TextAsset text = Resources.Load("localdata") as TextAsset;
 		localdata = JsonUtility.FromJson<LocalData>(text.text);
 		localdata.Init();
+		//补单开关 (GSDKpay.IsCheckOrder) 要在读存档的订单前定下
+		GSDKpay.GetInstance().Init();
 		savedata = new SaveData();
 		savedata.Init(false);
 	}
 
 	void Start()
 	{
-		GSDKpay.GetInstance().Init();
 		testHttp.GetInstance().Init();
 		StartPanel.GetInstance().Show(true);
 	}
@@ -203,7 +204,14 @@ public class GameManager : MonoBehaviour
 
 	public List<HeroSave> GetMyHeroList(ChooseHeroType type)
 	{
-		return savedata.GetMyHeroList();
+		List<HeroSave> list = savedata.GetMyHeroList();
+		if (type != ChooseHeroType.TEAM) {
+			return list;
+		}
+		//上阵时未上阵的英雄排在前面
+		List<HeroSave> off = list.FindAll(h => savedata.IsOnBattle(h.id) == 0);
+		off.AddRange(list.FindAll(h => savedata.IsOnBattle(h.id) > 0));
+		return off;
 	}
 
 	public bool TeamIsEmpty()

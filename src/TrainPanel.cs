@@ -16,7 +16,16 @@ public class TrainPanel : GPanelBase
 
     //各训练位解锁所需钻石
     public int[] unlockprice = new int[] { 0, 100, 200 };
+    //各训练位，界面未打开时也在 (测试界面按它们完成训练)
     public List<TrainPosUI> posList = new List<TrainPosUI>();
+
+    public TrainPanel()
+    {
+        for (int i = 0; i < unlockprice.Length; i++)
+        {
+            posList.Add(new TrainPosUI(i + 1));
+        }
+    }
 
     public override void Init(GComponent c)
     {
@@ -26,13 +35,12 @@ public class TrainPanel : GPanelBase
         closebtn.onClick.Add(Close);
         control.backBtn = UIManager.GetInstance().AddTvBtnG(closebtn);
 
-        posList.Clear();
         List<TVBtnG> list = new List<TVBtnG>();
         for (int i = 0; i < unlockprice.Length; i++)
         {
             GComponent pos = c.GetChild("pos" + (i + 1)).asCom;
             list.Add(UIManager.GetInstance().AddTvBtnG(pos));
-            posList.Add(new TrainPosUI(pos, i + 1));
+            posList[i].Init(pos);
         }
         control.refreshButtonsTable(list, list.Count, list.Count, 1, 0, 0);
     }

@@ -9,10 +9,14 @@ public class TrainPosUI
     GComponent gcom;
     int id;
 
-    public TrainPosUI(GComponent c, int _id)
+    public TrainPosUI(int _id)
+    {
+        id = _id;
+    }
+
+    public void Init(GComponent c)
     {
         gcom = c;
-        id = _id;
         islock = c.GetChild("islock");
         isunlock = c.GetChild("isunlock");
         c.onClick.Add(OnClick);

@@ -69,6 +69,9 @@ public class ArenaTests : Play
 		Save.AddRankStar();
 		FindOpponent();
 		RunUntil(() => Shown("BattleWinPanel"), 100);
+		// the win is in the save before its result screen is left
+		Account saved = Reload().account;
+		Assert.Equal((2, 0, 0), (saved.rank, saved.rankstar, saved.isAIBattling));
 		Key(KeyCode.Return);
 		RunUntil(() => Shown("RankBoxPanel"), 100);
 		Assert.Equal(BackMainType.AIWIN, MainMenu.GetInstance().backtype);
@@ -94,7 +97,7 @@ public class ArenaTests : Play
 		Save.AddRankStar();
 		FindOpponent();   // the new save's team: one hero at level 1
 		RunUntil(() => Shown("AILosePanel"), 100);
-		Assert.Equal(1, Save.account.rankstar);
+		Assert.Equal((0, 0), (Save.account.rankstar, Save.account.isAIBattling));
 
 		Key(KeyCode.Return);
 		RunUntil(() => Shown("SendPanel"), 100);

@@ -104,14 +104,17 @@ public class GuideTests : Play
 		Assert.Equal("3,0,0,0", GuideValues);
 		RunUntil(() => Shown("Guide03"), 120);
 
-		// a free recruit, the leader on place 5, then the second level
+		// a free recruit, put on place 5 beside the leader on place 2, then the second level
 		PlayGuide(Guide03.GetInstance());
 		Assert.Equal("4,0,0,0", GuideValues);
-		Assert.NotNull(Save.GetHeroSave(2));
-		Assert.Equal(1, Save.account.teamlist[4]);
+		Assert.Equal((1, 2), (Save.account.teamlist[1], Save.account.teamlist[4]));
 		Assert.Equal(2, BattleManager.GetInstance().currentlevel.id);
 		RunUntil(() => Shown("BattleWinPanel"), 120);
 		Assert.True(Click("BattleWinPanel/BackBtn"));
+		// won, back on the map: the training guide comes on the main menu
+		RunUntil(() => Shown("LevelDetailPanel"), 120);
+		Assert.True(Click("LevelDetailPanel/CloseBtn"));
+		Assert.True(Click("ChooseLevelPanel/CloseBtn"));
 		RunUntil(() => Shown("Guide04"), 120);
 
 		// the first training, quickly completed

@@ -100,6 +100,10 @@ public class ShopTests : Play
 		paystrInfo order = Assert.Single(Save.paystrList);
 		Assert.Equal("004", order.propid);
 
+		// the recorded order is read back from the save at the next start, and re-checked there
+		ToMainMenu();
+		Click("MainMenu/ShopBtn");
+		Assert.Equal(order.orderid, Assert.Single(Save.paystrList).orderid);
 		Assert.True(Click("ShopPanel/budan"));
 		Assert.Equal(1, Save.paystrList[0].count);
 		Assert.Equal(0, Save.account.coin);

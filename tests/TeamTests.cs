@@ -24,15 +24,14 @@ public class TeamTests : Play
 		Assert.Equal("Hero 1", Text("TeamPanel/detail/name"));
 		int onePower = Game.GetFightPower();
 
-		// an empty place: every hero, the placed one marked with its place
+		// an empty place: every hero, those not placed first, the placed one marked with its place
 		Click("TeamPanel/pos1");
 		Assert.True(Shown("ChooseHeroPanel"));
 		Assert.Equal("1号位", Text("ChooseHeroPanel/teamcurrent/pos"));
-		Assert.Equal("2号位", Text("ChooseHeroPanel/herolist/#0/pos"));
-		Assert.True(Shown("ChooseHeroPanel/herolist/#0/hei"));
-		Assert.Equal("Hero 2", Text("ChooseHeroPanel/herolist/#1"));
+		Assert.Equal("Hero 2", Text("ChooseHeroPanel/herolist/#0"));
+		Assert.Equal("2号位", Text("ChooseHeroPanel/herolist/#1/pos"));
+		Assert.True(Shown("ChooseHeroPanel/herolist/#1/hei"));
 		Assert.False(Shown("ChooseHeroPanel/herolist/#2"));
-		Key(KeyCode.RightArrow);
 		Assert.Equal("Hero 2", Text("ChooseHeroPanel/teamdetail/name"));
 		Key(KeyCode.Return);
 		Assert.False(Shown("ChooseHeroPanel"));

@@ -30,12 +30,14 @@ namespace FairyGUI
         }
 
         // A click: false when the object is not there, hidden or untouchable; else its onClick listeners
-        // and then its parents' are called (the event bubbles, as in FairyGUI).
+        // and then its parents' are called (the event bubbles, as in FairyGUI). A listener that throws is
+        // logged and the game goes on, as Unity does.
         public static bool Click(string path)
         {
             var o = Find(path);
             if (o == null || !IsShown(o, true)) return false;
-            for (var n = o.n; n != null; n = n.parent) n.onClick?.Call();
+            try { for (var n = o.n; n != null; n = n.parent) n.onClick?.Call(); }
+            catch (System.Exception e) { UnityEngine.Debug.LogException(e); }
             return true;
         }
 
