@@ -264,6 +264,7 @@ public class Guide02 : GPanelBase
             UIControlG.GetInstance().closeUI(controls[guideIndex-1].gameObject);
             UIPackage.RemovePackage("ui/guide");
             GuideIndexOver();
+            MainMenu.GetInstance().SetUnlockProcess();
             Dispose();
         }
     }

@@ -116,11 +116,9 @@ public class ArenaTests : Play
 		Save.AddRankStar();
 		Save.SetHighestRank();
 		FindOpponent();
-		int enemies = BattleManager.GetInstance().monsterlist.Count;
 		Key(KeyCode.Escape);
-		Assert.True(Click("PausePanel/AgainBtn"));
-		RunUntil(() => Shown("BattlePanel"), 100);
-		Assert.Equal(enemies, BattleManager.GetInstance().monsterlist.Count);
+		Assert.True(Shown("PausePanel"));
+		Assert.False(Shown("PausePanel/AgainBtn"));   // offered in level battles only
 
 		Boot();
 		Assert.Equal((1, 2, 0), (Save.account.rank, Save.account.rankstar, Save.account.isAIBattling));

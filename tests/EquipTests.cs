@@ -8,7 +8,7 @@ public class EquipTests : Play
 	[Fact]
 	public void EquipmentScreenPagesByTypeAndDetails()
 	{
-		BootToMainMenu();
+		BootToMainMenu(true);
 		Save.GetAllEquip();
 		Save.WearEquipToHeroPos(1, 1, 1);
 		Assert.True(Click("MainMenu/EquipBtn"));
@@ -34,7 +34,7 @@ public class EquipTests : Play
 	[Fact]
 	public void FullPiecesComposeThroughTheRewardScreensShortOnesAreRefused()
 	{
-		BootToMainMenu();
+		BootToMainMenu(true);
 		Save.AddEquipPiece(1, 7);     // needs 5
 		Save.AddEquipPiece(3, 4);     // needs 10
 		Click("MainMenu/EquipBtn");

@@ -103,6 +103,7 @@ public class GuideTests : Play
 		Assert.Equal(3, Save.GetLevelSave(1).star);
 		Assert.Equal("3,0,0,0", GuideValues);
 		RunUntil(() => Shown("Guide03"), 120);
+		Assert.True(Shown("MainMenu/PubBtn") && Shown("MainMenu/TeamBtn"));   // opened for the recruit guide
 
 		// a free recruit, put on place 5 beside the leader on place 2, then the second level
 		PlayGuide(Guide03.GetInstance());

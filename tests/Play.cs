@@ -36,17 +36,22 @@ public abstract class Play : IDisposable
 		FrameRunner.Step(2);
 	}
 
-	protected void BootToMainMenu()
+	protected void BootToMainMenu(bool equipmentOpen = false)
 	{
 		Boot();
-		PassGuides();
+		PassGuides(equipmentOpen);
 		Key(KeyCode.Return);
 		FrameRunner.Run(6);
 		if (!Shown("MainMenu")) throw new InvalidOperationException("the main menu is not shown");
 	}
 
-	// The save as after the guides that a new save plays: none due at the main menu; the equipment not yet open (guide[2] 0).
-	protected static void PassGuides() { Save.SetGuide(5, 1, 0, 2); }
+	// The save as after the guides that a new save plays: none due at the main menu; the equipment not yet open
+	// (guide[0] 5, guide[2] 0), or open after its guide too (guide[0] 9, guide[2] 2).
+	protected static void PassGuides(bool equipmentOpen = false)
+	{
+		if (equipmentOpen) Save.SetGuide(9, 1, 2, 2);
+		else Save.SetGuide(5, 1, 0, 2);
+	}
 
 	protected static void Key(KeyCode k)
 	{

@@ -100,7 +100,7 @@ public class PubTests : Play
 	{
 		OpenPub(60000, 0);
 		Assert.Equal(1, Page("PubPanel", "c1"));
-		Assert.True(Click("PubPanel/equipCoinBtn"));
+		Assert.False(Click("PubPanel/equipCoinBtn"));
 		Assert.Equal(60000, Save.account.coin);
 		Assert.Empty(Save.equiplist);
 
@@ -187,7 +187,7 @@ public class PubTests : Play
 		Save.AddCoin(55000);
 		Assert.True(Click("MainMenu/PubBtn"));
 		Assert.Equal(1, Page("MainMenu/PubBtn", "redpoint"));
-		Assert.Equal((1, 1), (Page("PubPanel/coinBtn", "redpoint"), Page("PubPanel/equipCoinBtn", "redpoint")));
+		Assert.Equal(1, Page("PubPanel/coinBtn", "redpoint"));
 		Assert.True(Click("PubPanel/coinBtn"));
 		FrameRunner.Run(4);
 		Assert.Equal(0, Page("MainMenu/PubBtn", "redpoint"));

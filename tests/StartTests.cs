@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using FairyGUI;
 using UnityEngine;
@@ -95,5 +96,35 @@ public class StartTests : Play
 		Key(KeyCode.DownArrow);
 		Key(KeyCode.LeftArrow);
 		Assert.Equal("TeamBtn", Chosen());
+	}
+
+	// The main menu's buttons that the remote reaches from the battle button: up, and along the bottom row.
+	static List<string> Reached()
+	{
+		var seen = new List<string>();
+		Key(KeyCode.UpArrow);
+		seen.Add(Chosen());
+		Key(KeyCode.DownArrow);
+		for (int i = 0; i < 8; i++) {
+			Key(KeyCode.LeftArrow);
+			seen.Add(Chosen());
+		}
+		return seen;
+	}
+
+	[Fact]
+	public void TheMainMenuOpensItsButtonsWithTheGuideSteps()
+	{
+		BootToMainMenu();
+		Save.SetGuide(3, 1, 0, 2);
+		MainMenu.GetInstance().SetUnlockProcess();
+		List<string> seen = Reached();
+		Assert.Contains("PubBtn", seen);
+		Assert.DoesNotContain("EquipBtn", seen);
+		Assert.DoesNotContain("ArenaBtn", seen);
+		Assert.False(Click("MainMenu/EquipBtn"));
+
+		BootToMainMenu(true);
+		Assert.Contains("EquipBtn", Reached());
 	}
 }

@@ -50,6 +50,11 @@ namespace FairyGUI
         internal readonly List<Controller> controllers = new List<Controller>();
         internal readonly List<Transition> transitions = new List<Transition>();
         internal Dictionary<string, string> vars;
+        internal Controller gear;   // display gear: shown only on gearPages of this controller of its parent
+        internal List<int> gearPages;
+
+        // Its own visible, and its display gear's.
+        internal bool shown => visible && (gear == null || gearPages.Contains(gear.selectedIndex));
     }
 
     public class GObject
@@ -59,7 +64,7 @@ namespace FairyGUI
         public GObject() { n = new Node { obj = this }; }
 
         public string name { get => n.name; set => n.name = value; }
-        public bool visible { get => n.visible; set => n.visible = value; }
+        public bool visible { get => n.shown; set => n.visible = value; }
         public bool grayed { get => n.grayed; set => n.grayed = value; }
         public bool touchable { get => n.touchable; set => n.touchable = value; }
         public string text { get => n.text; set => n.text = value; }

@@ -23,6 +23,8 @@
 //   "fillAmount": 1,                             // optional, images
 //   "x": 0, "y": 0, "width": 0, "height": 0,     // optional
 //   "group": "groupName",                        // optional: member of the group sibling of that name
+//   "gear": { "controller": "c1", "pages": [1, 2] },   // optional display gear: shown only on these pages
+//                                                 // (indexes) of that controller of its component
 //   "controllers": [ ... ], "transitions": [ ... ],   // optional, as above (added to a template's ones)
 //   "children": [ CHILD, ... ],                  // optional, for component/button/progress (after a template's ones)
 //   "items": [ CHILD, ... ]                      // optional, a list's items (its children); names may be left out
@@ -105,6 +107,12 @@ namespace FairyGUI
                         child.parent = n;
                         n.children.Add(child);
                         if (k.TryGetProperty("group", out var g)) groups.Add((child, g.GetString()));
+                        if (k.TryGetProperty("gear", out var gear))
+                        {
+                            child.gear = n.controllers.Find(c => c.name == Str(gear, "controller"));
+                            child.gearPages = new List<int>();
+                            foreach (var p in gear.GetProperty("pages").EnumerateArray()) child.gearPages.Add(p.GetInt32());
+                        }
                     }
             foreach (var (child, g) in groups) child.group = n.children.Find(c => c.name == g);
         }

@@ -25,7 +25,7 @@ namespace FairyGUI
         public static bool IsShown(GObject o, bool touch = false)
         {
             for (var n = o.n; n != GRoot.inst.n; n = n.parent)
-                if (n == null || !n.visible || touch && !n.touchable || n.group != null && !n.group.visible) return false;
+                if (n == null || !n.shown || touch && !n.touchable || n.group != null && !n.group.visible) return false;
             return true;
         }
 
@@ -52,7 +52,7 @@ namespace FairyGUI
 
         static void Dump(StringBuilder sb, Node n, int depth)
         {
-            if (!n.visible || n.group != null && !n.group.visible) return;
+            if (!n.shown || n.group != null && !n.group.visible) return;
             if (depth >= 0)
                 Line(sb.Append(' ', depth * 2).Append(n.name != "" ? n.name : "#" + n.parent.children.IndexOf(n)), n);
             foreach (var c in n.children) Dump(sb, c, depth + 1);
