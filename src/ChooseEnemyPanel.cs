@@ -104,12 +104,12 @@ public class ChooseEnemyPanel : GPanelBase
         List<AiInfo> aiRankList = new List<AiInfo>();
         for (int i = 0; i < GameManager.GetInstance().localdata.ais.Count; i++)
         {
-            if (GameManager.GetInstance().localdata.ais[i].rank == GameManager.GetInstance().savedata.account.rank)
+            if (GameManager.GetInstance().localdata.ais[i].rank == rank)
             {
                 aiRankList.Add(GameManager.GetInstance().localdata.ais[i]);
             }
-            if (GameManager.GetInstance().savedata.account.rank > 3
-                && GameManager.GetInstance().localdata.ais[i].rank == GameManager.GetInstance().savedata.account.rank + 1 
+            if (rank > 3
+                && GameManager.GetInstance().localdata.ais[i].rank == rank + 1 
                 && Random.Range(0,100) < 50)
             {
                 aiRankList.Add(GameManager.GetInstance().localdata.ais[i]);

@@ -218,7 +218,7 @@ public class ChooseLevelPanel : GPanelBase
         }
         for (int i = 0; i < mapPageList.Count; i++)
         {
-            if (i != mapsceneid - 1)
+            if (i != pagIndex - 1)
             {
                 mapPageList[i].gcom.visible = false;
             }

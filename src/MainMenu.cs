@@ -188,7 +188,7 @@ public class MainMenu : GPanelBase {
 
 			} else if (checkAnnounceTime < 0 && checkAnnounceTime > -10) {
 				checkAnnounceTime = -20;
-				GameManager.GetInstance ().StartCoroutine (ShowAnnounce ());
+				mono.StartCoroutine (ShowAnnounce ());
 			}
 		}
 	}
@@ -563,6 +563,7 @@ public class MainMenu : GPanelBase {
 		} else {
 			UIPackage.RemovePackage("ui/main");
 			mono.StopAllCoroutines();
+			checkAnnounceTime = checkAnnounceTimeConst;
 			Dispose();
 		}
 	}

@@ -149,6 +149,10 @@ public class RankBoxPanel : GPanelBase
             Show(true);
             gcom.GetChild("title").text = "[color=#F0E0B6,#F0B63A]" + GameManager.GetInstance().localdata.GetRankInfo(GameManager.GetInstance().savedata.account.highestRank).name + "段位奖励[/color]";
         }
+        else
+        {
+            return;
+        }
 
         if (GameManager.GetInstance().savedata.account.highestRank <= 6)
         {

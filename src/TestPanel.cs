@@ -339,13 +339,13 @@ public class TestPanel : GPanelBase
 
     void AddMoney()
     {
-        if (!gold.text.Trim().Equals(string.Empty))
+        if (int.TryParse(gold.text, out int coin))
         {
-            GameManager.GetInstance().savedata.AddCoin(int.Parse(gold.text));
+            GameManager.GetInstance().savedata.AddCoin(coin);
         }
-        if (!diamond.text.Trim().Equals(string.Empty))
+        if (int.TryParse(diamond.text, out int dia))
         {
-            GameManager.GetInstance().savedata.AddDiamond(int.Parse(diamond.text));
+            GameManager.GetInstance().savedata.AddDiamond(dia);
         }
         gold.text = string.Empty;
         diamond.text = string.Empty;

@@ -6,7 +6,8 @@ using Xunit;
 // The arena: ranks and their notes, finding an opponent, the AI battle and its result, the rank box.
 public class ArenaTests : Play
 {
-	// Main menu → arena → battle: ChooseEnemyPanel finds an AI team of the player's rank in 3 to 6 seconds,
+	// Main menu → arena → battle: ChooseEnemyPanel finds an AI team of the player's rank (now and then one rank
+	// below, from rank 2) in 3 to 6 seconds,
 	// AIReadyPanel shows both teams and the battle begins against that team.
 	void FindOpponent()
 	{
@@ -16,7 +17,8 @@ public class ArenaTests : Play
 		RunUntil(() => Shown("BattlePanel"), 100);
 		Assert.False(Shown("MainMenu") || Shown("ArenaPanel"));
 		AiInfo enemy = AIReadyPanel.GetInstance().enemyinfo;
-		Assert.Equal((Save.account.rank, 1), (enemy.rank, Save.account.isAIBattling));
+		Assert.InRange(enemy.rank, Save.account.rank > 1 ? Save.account.rank - 1 : 1, Save.account.rank);
+		Assert.Equal(1, Save.account.isAIBattling);
 		Assert.Equal(BattleType.AI, BattleManager.GetInstance().battletype);
 		Assert.Equal(enemy.teamlist.Count(h => h.id > 0), BattleManager.GetInstance().monsterlist.Count);
 	}

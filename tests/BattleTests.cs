@@ -31,6 +31,11 @@ public class BattleTests : Play
 	public void MapsChangeWithTheArrowsAndLockedOnesAreRefused()
 	{
 		BootToMainMenu();
+		ChooseLevelPanel.GetInstance().RefreshWithLevelID(999, false);   // a level that no map holds: the first map
+		Assert.True(Shown("ChooseLevelPanel/MapList/#0"));
+		FrameRunner.Run(1);
+		Key(KeyCode.Escape);
+		RunUntil(() => Shown("MainMenu/BattleBtn"));
 		for (int id = 1; id <= 15; id++) {
 			Save.UpdateLevelSave(id, 3);
 		}

@@ -159,6 +159,7 @@ public class PubTests : Play
 		}
 		Assert.Equal(2, seen.FindAll(p => p == "OneItemPanel").Count);
 		Assert.Contains("PieceFullPanel", seen);
+		Assert.NotNull(FairyGUI.UIPackage.GetByName("rewardget"));   // still in use by the ten rewards' panel
 		Assert.True(Click("TenEquipPanel/CloseBtn"));
 		Assert.False(Shown("TenEquipPanel"));
 		Assert.False(Shown("ShowAllRewardManager"));
