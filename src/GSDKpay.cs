@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Text;
@@ -140,6 +141,8 @@ public class GSDKpay
 	}
 	private void onpay(int propID)
 	{
+		PayInfo payinfo = this.payinfo = new PayInfo();
+		Action<PayInfo,PayResultInfo> payCallback = this.payCallback;
 		payinfo.PropID = prop[propID-1][0];
 		payinfo.PriceInCurrency = long.Parse(prop [propID - 1] [1]);
         if (openTestPay > 0)
@@ -298,7 +301,7 @@ public class testHttp
 {
     private static testHttp _instance;
     private MonoComponent mono;
-    Queue<HttpGetStringQueueInfo> httpgetstringqueue = new Queue<HttpGetStringQueueInfo>();
+    ConcurrentQueue<HttpGetStringQueueInfo> httpgetstringqueue = new ConcurrentQueue<HttpGetStringQueueInfo>();
 
     string baseurl = "http://gateway.example/";
 
@@ -361,7 +364,7 @@ public class testHttp
     {
         while (httpgetstringqueue.Count > 0)
         {
-            HttpGetStringQueueInfo data = httpgetstringqueue.Dequeue();
+            httpgetstringqueue.TryDequeue(out HttpGetStringQueueInfo data);
 
 			if (httpgetstringqueue.Count == 0 && HttpLoadingPanel.GetInstance ().transform != null) {
 				HttpLoadingPanel.GetInstance ().Show (false);
