@@ -55,7 +55,7 @@ public class Guide01 : GPanelBase
 
     void Update()
     {
-        if (canContinue == true && ControlUITVG.GetKeyDownForChannel(KeyCode.Escape) || ControlUITVG.GetKeyDownForChannel(KeyCode.JoystickButton1))
+        if (canContinue == true && (ControlUITVG.GetKeyDownForChannel(KeyCode.Escape) || ControlUITVG.GetKeyDownForChannel(KeyCode.JoystickButton1)))
         {
             if (NoticePanel.GetInstance().gcom == null || NoticePanel.GetInstance().gcom.visible == false)
             {

@@ -485,7 +485,7 @@ public class GuideAction
         GuideBattlePanel.GetInstance().backaction = null;
         if (wordsSequence != null)
         {
-            mySequence.Pause();
+            wordsSequence.Pause();
         }
         if (mySequence != null)
         {
