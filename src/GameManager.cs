@@ -114,7 +114,7 @@ public class GameManager : MonoBehaviour
 	//战斗失败后推荐 S 级战娘礼包 (hero 为 true 时为单个战娘)，每次充值后推荐一次；推荐时返回 true
 	public bool CheckSend(bool hero)
 	{
-		if (int.Parse(savedata.GetAction(hero ? "clicksendherobtn" : "buysend")) > 0 || GetHeroCanGet(Quality.S) < (hero ? 1 : 3)) {
+		if (int.Parse(savedata.GetAction(hero ? "clicksendherobtn" : "clicksendbtn")) > 0 || GetHeroCanGet(Quality.S) < (hero ? 1 : 3)) {
 			return false;
 		}
 		if (hero) {

@@ -877,7 +877,7 @@ public class SaveData  {
 		
 		{
 			
-			if(result.DayOfYear != DateTime.Now.DayOfYear){
+			if(result.Date != DateTime.Now.Date){
 				
 				refresh = true;
 				
@@ -1209,9 +1209,9 @@ public class SaveData  {
 		
 		LitJson.JsonData data = LitJson.JsonMapper.ToObject(account.action);
 		
-		int count = int.Parse(data["buysend"].ToString());
+		int count = int.Parse(data["clicksendbtn"].ToString());
 		
-		data["buysend"] = count +1;
+		data["clicksendbtn"] = count +1;
 		
 		SetAction(data.ToJson());
 		
@@ -1224,9 +1224,9 @@ public class SaveData  {
 		
 		LitJson.JsonData data = LitJson.JsonMapper.ToObject(account.action);
 		
-		int count = int.Parse(data["clicksendbtn"].ToString());
+		int count = int.Parse(data["buysend"].ToString());
 		
-		data["clicksendbtn"] = count +1;
+		data["buysend"] = count +1;
 		
 		SetAction(data.ToJson());
 		
@@ -1792,7 +1792,7 @@ public class SaveData  {
 		System.TimeSpan ts1 = System.DateTime.Now - account.powerRecoverBeginTime;
 		
 		
-		if(ts.Minutes < 0  ||  ts1.Minutes < 0){
+		if(ts.TotalMinutes < 0  ||  ts1.TotalMinutes < 0){
 			
 			
 			Debug.Log("购买体力时，修复时间" + System.DateTime.Now);

@@ -115,6 +115,7 @@ public class BattleTests : Play
 		Assert.True(Click("BattleWinPanel/BackBtn"));
 		RunUntil(() => Shown("MainMenu"));
 		Assert.True(Shown("SendPanel"));
+		Assert.Equal(("1", "0"), (Save.GetAction("clicksendbtn"), Save.GetAction("buysend")));   // shown, not bought
 		Assert.Equal(BackMainType.LEVELLOSE, MainMenu.GetInstance().backtype);
 	}
 
@@ -201,6 +202,10 @@ public class BattleTests : Play
 		Assert.Equal(88, Save.account.power);
 		Assert.Equal(840, Save.account.coin);
 		Assert.Equal(5, Save.GetLevelSave(1).challengeTimes);
+
+		// the main menu's daily check gives the challenges back on a new day, a year on the same date too
+		Save.account.logindate = System.DateTime.Now.AddYears(-1).ToString();
+		RunUntil(() => Save.GetLevelSave(1).challengeTimes == 0, 70);
 	}
 
 	[Fact]

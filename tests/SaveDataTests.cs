@@ -84,6 +84,10 @@ public class SaveDataTests : Play
 		save = Start();
 		Assert.Equal(max, save.account.power);
 		Assert.Equal(later.AddMinutes(30).ToString(), save.account.powerRecoverTime.ToString());
+		// with the clock put back over an hour, buying power sets the recovery times back to now
+		save.account.powerRecoverTime = DateTime.Now.AddHours(1).AddSeconds(30);
+		save.BuyPower(1);
+		Assert.True(save.account.powerRecoverTime <= DateTime.Now);
 	}
 
 	[Fact]
