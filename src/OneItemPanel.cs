@@ -166,7 +166,7 @@ public class OneItemPanel : GPanelBase
         {
             UIControlG.GetInstance().closeUI(transform.gameObject);
 
-            if (UIPackage.GetByName("rewardget") != null && !ShowAllRewardManager.GetInstance().isOnShow && ShowAllRewardManager.GetInstance().needRemovePackage)
+            if (UIPackage.GetByName("rewardget") != null && ShowAllRewardManager.GetInstance().CanRemovePackage)
             {
                 UIPackage.RemovePackage("ui/rewardget");
             }

@@ -172,7 +172,7 @@ public class PieceFullPanel : GPanelBase
         else
         {
             UIControlG.GetInstance().closeUI(transform.gameObject);
-            if (UIPackage.GetByName("rewardget") != null && !ShowAllRewardManager.GetInstance().isOnShow && ShowAllRewardManager.GetInstance().needRemovePackage)
+            if (UIPackage.GetByName("rewardget") != null && ShowAllRewardManager.GetInstance().CanRemovePackage)
             {
                 UIPackage.RemovePackage("ui/rewardget");
             }

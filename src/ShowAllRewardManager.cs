@@ -27,6 +27,11 @@ public class ShowAllRewardManager : GPanelBase
 
 	public bool needRemovePackage=true;
 
+	//奖励序列已结束且没有界面要求保留时，子界面关闭才可卸载 rewardget 包
+	public bool CanRemovePackage {
+		get { return !isOnShow && needRemovePackage; }
+	}
+
 
 	Queue<Action> OverCallBack = new Queue<Action>();
 

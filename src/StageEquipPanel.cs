@@ -187,7 +187,7 @@ public class StageEquipPanel : GPanelBase
 			mono.StartCoroutine (FlyWord());
 		} else {
 			UIControlG.GetInstance ().closeUI (this.transform.gameObject);
-			if (FairyGUI.UIPackage.GetByName ("rewardget") != null && !ShowAllRewardManager.GetInstance ().isOnShow && ShowAllRewardManager.GetInstance ().needRemovePackage) {
+			if (FairyGUI.UIPackage.GetByName ("rewardget") != null && ShowAllRewardManager.GetInstance ().CanRemovePackage) {
 				FairyGUI.UIPackage.RemovePackage ("ui/rewardget");
 			}
 			Dispose ();
