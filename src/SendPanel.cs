@@ -17,7 +17,7 @@ public class SendPanel : GPanelBase
 
     private void BuyBtn()
     {
-        if (GameManager.GetInstance().IsMoneyEnough(2, 0xc8, true))
+        if (GameManager.GetInstance().IsMoneyEnough(2, 200, true))
         {
             int id = this.herolist[UnityEngine.Random.Range(0, this.herolist.Count)].id;
             int oldpower = GameManager.GetInstance().GetFightPower();

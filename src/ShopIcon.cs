@@ -70,10 +70,10 @@ public class ShopIcon : GPanelBase
         else if (this.payprop.addCoin > 0)
         {
             int zi = this.payprop.addCoin / 5;
-            this.propNum.text = ((this.Index == 6) ? (this.payprop.addCoin - zi) / 0x2710 : (this.payprop.addCoin / 0x2710)) + "万";
+            this.propNum.text = ((this.Index == 6) ? (this.payprop.addCoin - zi) / 10000 : (this.payprop.addCoin / 10000)) + "万";
             if (this.Index == 6)
             {
-                this.gcom.GetChild("addItem").text = "[color=#F0E0B6,#F0B63A]赠送     " + (zi / 0x2710) + "万[/color]";
+                this.gcom.GetChild("addItem").text = "[color=#F0E0B6,#F0B63A]赠送     " + (zi / 10000) + "万[/color]";
             }
         }
 
