@@ -43,7 +43,7 @@ public class SendPanel : GPanelBase
                         OneItemPanel.GetInstance().CheckShowFirst(delegate {
                             if (!ShowAllRewardManager.GetInstance().CheckShowOver())
                             {
-                                OneItemPanel.GetInstance().Close(new System.Action(ShowAllRewardManager.GetInstance().doNextShow));
+                                OneItemPanel.GetInstance().Close(ShowAllRewardManager.GetInstance().doNextShow);
                             }
                             else
                             {
@@ -78,10 +78,10 @@ public class SendPanel : GPanelBase
         base.Init(c);
         ControlUITVG visonary = c.displayObject.gameObject.AddComponent<ControlUITVG>();
         GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(new EventCallback0(this.Close));
+        gObject.onClick.Add(this.Close);
         visonary.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
         GObject gObject2 = c.GetChild("BuyBtn");
-        gObject2.onClick.Add(new EventCallback0(this.BuyBtn));
+        gObject2.onClick.Add(this.BuyBtn);
         List<TVBtnG> controlBtns = new List<TVBtnG>();
         TVBtnG bt11 = UIManager.GetInstance().AddTvBtnG(gObject2);
         controlBtns.Add(bt11);

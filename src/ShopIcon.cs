@@ -15,7 +15,7 @@ public class ShopIcon : GPanelBase
         base.Init(c);
         this.propNum = this.gcom.GetChild("item");
         this.price = this.gcom.GetChild("price");
-        this.gcom.onClick.Add(new EventCallback0(this.OnClick));
+        this.gcom.onClick.Add(this.OnClick);
         if ((this.Index == 3) || (this.Index == 6))
         {
             GameObject item = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/choose/shopchoosebig"));

@@ -134,13 +134,13 @@ public class ShopPanel : GPanelBase
         base.Init(c);
         ControlUITVG visonary = c.displayObject.gameObject.AddComponent<ControlUITVG>();
         GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(new EventCallback0(this.Close));
+        gObject.onClick.Add(this.Close);
         visonary.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
         List<TVBtnG> controlBtns = new List<TVBtnG>();
         this.buDanBtn = this.gcom.GetChild("budan");
         TVBtnG btg = UIManager.GetInstance().AddTvBtnG(this.buDanBtn);
         btg.AppointDownBtn = 8;
-        this.buDanBtn.onClick.Add(new EventCallback0(this.BuDan));
+        this.buDanBtn.onClick.Add(this.BuDan);
         controlBtns.Add(btg);
         controlBtns.Add(btg);
         controlBtns.Add(btg);

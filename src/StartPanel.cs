@@ -4,7 +4,6 @@ using LitJson;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 public class StartPanel : GPanelBase
 {
@@ -19,13 +18,13 @@ public class StartPanel : GPanelBase
         base.Init(c);
         this.control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
         GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(new EventCallback0(this.Quit));
+        gObject.onClick.Add(this.Quit);
         this.control.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
         this.startbtn = c.GetChild("StartBtn");
-        this.startbtn.onClick.Add(new EventCallback0(this.Start));
+        this.startbtn.onClick.Add(this.Start);
         this.startbtn.touchable = false;
         this.startBtn2 = c.GetChild("startBtn2");
-        this.startBtn2.onClick.Add(new EventCallback0(this.Start));
+        this.startBtn2.onClick.Add(this.Start);
         this.startBtn2.touchable = false;
         this.findBackBtn = c.GetChild("findBackBtn");
         this.findBackBtn.touchable = false;
@@ -111,7 +110,7 @@ public class StartPanel : GPanelBase
         List<TVBtnG> controlBtns = new List<TVBtnG>();
         controlBtns.Add(UIManager.GetInstance().AddTvBtnG(this.startbtn));
         this.control.refreshButtonsTable(controlBtns, controlBtns.Count, controlBtns.Count, 1, 0, 0);
-        this.control.upAction = this.control.downAction = this.control.leftAction = this.control.rightAction = new Action(this.Start);
+        this.control.upAction = this.control.downAction = this.control.leftAction = this.control.rightAction = this.Start;
     }
 
     private void Quit()
@@ -127,7 +126,7 @@ public class StartPanel : GPanelBase
         }
         else
         {
-            NoticePanel.GetInstance().Refresh("是否退出游戏？", true, new Action(this.QuitYes), false, false);
+            NoticePanel.GetInstance().Refresh("是否退出游戏？", true, this.QuitYes, false, false);
         }
     }
 
@@ -136,9 +135,9 @@ public class StartPanel : GPanelBase
         this.Show(false);
         if (!GameManager.GetInstance().CheckGuide())
         {
-            LoadingPanel.GetInstance().LoadingFake(new UnityAction(() => {
+            LoadingPanel.GetInstance().LoadingFake(() => {
                 MainMenu.GetInstance().Show(true);
-            }));
+            });
         }
     }
 
