@@ -76,24 +76,23 @@ public class SendPanel : GPanelBase
     public override void Init(GComponent c)
     {
         base.Init(c);
-        ControlUITVG visonary = c.displayObject.gameObject.AddComponent<ControlUITVG>();
-        GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(this.Close);
-        visonary.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
-        GObject gObject2 = c.GetChild("BuyBtn");
-        gObject2.onClick.Add(this.BuyBtn);
+        ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        GObject closeBtn = c.GetChild("CloseBtn");
+        closeBtn.onClick.Add(this.Close);
+        control.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
+        GObject buyBtn = c.GetChild("BuyBtn");
+        buyBtn.onClick.Add(this.BuyBtn);
         List<TVBtnG> controlBtns = new List<TVBtnG>();
-        TVBtnG bt11 = UIManager.GetInstance().AddTvBtnG(gObject2);
-        controlBtns.Add(bt11);
-        visonary.refreshButtonsTable(controlBtns, controlBtns.Count, controlBtns.Count, 1, 0, 0);
+        controlBtns.Add(UIManager.GetInstance().AddTvBtnG(buyBtn));
+        control.refreshButtonsTable(controlBtns, controlBtns.Count, controlBtns.Count, 1, 0, 0);
         this.gcom.GetChild("price").text = "200";
-        GameObject item = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/ItemSparkleYellow"));
-        GoWrapper goWrapper = new GoWrapper(item);
+        GameObject fx = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/ItemSparkleYellow"));
+        GoWrapper goWrapper = new GoWrapper(fx);
         this.gcom.GetChild("fx").asGraph.SetNativeObject(goWrapper);
         this.mono = c.displayObject.gameObject.AddComponent<MonoComponent>();
-        AccountUI item2 = new AccountUI();
-        item2.Init(this.gcom.GetChild("account").asCom);
-        UIManager.GetInstance().accountlist.Add(item2);
+        AccountUI accountUI = new AccountUI();
+        accountUI.Init(this.gcom.GetChild("account").asCom);
+        UIManager.GetInstance().accountlist.Add(accountUI);
     }
 
     private IEnumerator PlayMusic()
@@ -128,9 +127,8 @@ public class SendPanel : GPanelBase
             }
         }
         GGroup tg = this.gcom.GetChild("teamgroup").asGroup;
-        int num2 = this.gcom.numChildren;
         int j = 0;
-        for (int i = 0; i < num2; i++)
+        for (int i = 0; i < this.gcom.numChildren; i++)
         {
             GObject child = this.gcom.GetChildAt(i);
             if (child.group == tg)
@@ -139,14 +137,14 @@ public class SendPanel : GPanelBase
                 {
                     GGraph graph = child.asCom.GetChild("hero").asGraph;
 
-                    GameObject item = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("hylm/hero0" + this.herolist[j].id));
-                    SkeletonAnimation skeleton = item.transform.FindChild("skeleton").GetComponent<SkeletonAnimation>();
+                    GameObject hero = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("hylm/hero0" + this.herolist[j].id));
+                    SkeletonAnimation skeleton = hero.transform.FindChild("skeleton").GetComponent<SkeletonAnimation>();
                     skeleton.transform.localScale = new Vector3(100f, 100f, 100f);
                     skeleton.state.SetAnimation(0, "idle", true);
                     GoWrapper goWrapper = new GoWrapper(skeleton.gameObject);
 
                     graph.SetNativeObject(goWrapper);
-                    UnityEngine.Object.Destroy(item);
+                    UnityEngine.Object.Destroy(hero);
                     child.text = this.herolist[j].name;
                 }
                 j++;

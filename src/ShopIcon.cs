@@ -18,14 +18,14 @@ public class ShopIcon : GPanelBase
         this.gcom.onClick.Add(this.OnClick);
         if ((this.Index == 3) || (this.Index == 6))
         {
-            GameObject item = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/choose/shopchoosebig"));
-            GoWrapper goWrapper = new GoWrapper(item);
+            GameObject fx = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/choose/shopchoosebig"));
+            GoWrapper goWrapper = new GoWrapper(fx);
             c.GetChild("fx").asGraph.SetNativeObject(goWrapper);
         }
         else
         {
-            GameObject item = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/choose/shopchoosesmall"));
-            GoWrapper goWrapper = new GoWrapper(item);
+            GameObject fx = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/choose/shopchoosesmall"));
+            GoWrapper goWrapper = new GoWrapper(fx);
             c.GetChild("fx").asGraph.SetNativeObject(goWrapper);
         }
     }

@@ -132,10 +132,10 @@ public class ShopPanel : GPanelBase
     public override void Init(GComponent c)
     {
         base.Init(c);
-        ControlUITVG visonary = c.displayObject.gameObject.AddComponent<ControlUITVG>();
-        GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(this.Close);
-        visonary.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
+        ControlUITVG control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        GObject closeBtn = c.GetChild("CloseBtn");
+        closeBtn.onClick.Add(this.Close);
+        control.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
         List<TVBtnG> controlBtns = new List<TVBtnG>();
         this.buDanBtn = this.gcom.GetChild("budan");
         TVBtnG btg = UIManager.GetInstance().AddTvBtnG(this.buDanBtn);
@@ -147,16 +147,16 @@ public class ShopPanel : GPanelBase
         controlBtns.Add(btg);
         for (int i = 1; i <= 6; i++)
         {
-            GObject obj2 = this.gcom.GetChild("button" + i);
-            TVBtnG tVBtnG = UIManager.GetInstance().AddTvBtnG(obj2);
-            ShopIcon item = new ShopIcon {
+            GObject button = this.gcom.GetChild("button" + i);
+            TVBtnG tvBtn = UIManager.GetInstance().AddTvBtnG(button);
+            ShopIcon icon = new ShopIcon {
                 Index = i
             };
-            item.Init(obj2.asCom);
-            item.Refresh(GSDKpay.GetInstance().myPayPropList[i - 1]);
+            icon.Init(button.asCom);
+            icon.Refresh(GSDKpay.GetInstance().myPayPropList[i - 1]);
             if ((i == 5) || (i == 6))
             {
-                tVBtnG.AppointUpBtn = 1;
+                tvBtn.AppointUpBtn = 1;
             }
         }
         if (GSDK.Instance.GSDKChannelName == "AheGameTV")
@@ -166,7 +166,7 @@ public class ShopPanel : GPanelBase
             controlBtns.Add(this.gcom.GetChild("button" + 5).displayObject.gameObject.GetComponent<TVBtnG>());
             controlBtns.Add(this.gcom.GetChild("button" + 1).displayObject.gameObject.GetComponent<TVBtnG>());
             controlBtns.Add(this.gcom.GetChild("button" + 2).displayObject.gameObject.GetComponent<TVBtnG>());
-            visonary.refreshButtonsTable(controlBtns, controlBtns.Count, 4, 2, 0, 1);
+            control.refreshButtonsTable(controlBtns, controlBtns.Count, 4, 2, 0, 1);
         }
         else
         {
@@ -178,7 +178,7 @@ public class ShopPanel : GPanelBase
             controlBtns.Add(this.gcom.GetChild("button" + 6).displayObject.gameObject.GetComponent<TVBtnG>());
             controlBtns.Add(this.gcom.GetChild("button" + 2).displayObject.gameObject.GetComponent<TVBtnG>());
             controlBtns.Add(this.gcom.GetChild("button" + 1).displayObject.gameObject.GetComponent<TVBtnG>());
-            visonary.refreshButtonsTable(controlBtns, controlBtns.Count, 4, 3, 0, 1);
+            control.refreshButtonsTable(controlBtns, controlBtns.Count, 4, 3, 0, 1);
         }
         if (!GSDKpay.IsCheckOrder)
         {
@@ -188,9 +188,9 @@ public class ShopPanel : GPanelBase
         {
             this.gcom.GetChild("budanGroup").visible = true;
         }
-        AccountUI item2 = new AccountUI();
-        item2.Init(this.gcom.GetChild("account").asCom);
-        UIManager.GetInstance().accountlist.Add(item2);
+        AccountUI accountUI = new AccountUI();
+        accountUI.Init(this.gcom.GetChild("account").asCom);
+        UIManager.GetInstance().accountlist.Add(accountUI);
     }
 
     public override void Show(bool b)

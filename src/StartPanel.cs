@@ -17,9 +17,9 @@ public class StartPanel : GPanelBase
     {
         base.Init(c);
         this.control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
-        GObject gObject = c.GetChild("CloseBtn");
-        gObject.onClick.Add(this.Quit);
-        this.control.backBtn = UIManager.GetInstance().AddTvBtnG(gObject);
+        GObject closeBtn = c.GetChild("CloseBtn");
+        closeBtn.onClick.Add(this.Quit);
+        this.control.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
         this.startbtn = c.GetChild("StartBtn");
         this.startbtn.onClick.Add(this.Start);
         this.startbtn.touchable = false;
@@ -35,8 +35,8 @@ public class StartPanel : GPanelBase
         controlBtns.Add(UIManager.GetInstance().AddTvBtnG(this.startbtn));
         this.control.refreshButtonsTable(controlBtns, controlBtns.Count, controlBtns.Count, 1, 0, 0);
         this.gcom.GetChild("channel").asTextField.text = GSDK.Instance.GSDKChannelName + GSDK.Instance.PackageVersionName;
-        GameObject item2 = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/startfx"));
-        GoWrapper goWrapper = new GoWrapper(item2);
+        GameObject fx = (GameObject) UnityEngine.Object.Instantiate(Resources.Load("hylm/fx/startfx"));
+        GoWrapper goWrapper = new GoWrapper(fx);
         this.gcom.GetChild("fx").asGraph.SetNativeObject(goWrapper);
         this.GetAnnouceList();
     }
@@ -55,11 +55,11 @@ public class StartPanel : GPanelBase
                     GameManager.GetInstance().AnnounceList.Add(content);
                     if (title.EndsWith("*"))
                     {
-                        Annouce obj2 = new Annouce {
+                        Annouce annouce = new Annouce {
                             title = "[color=#F0E0B6,#F09956]" + title.Remove(title.Length - 1) + "[/color]",
                             content = content
                         };
-                        annoucelist.Add(obj2);
+                        annoucelist.Add(annouce);
                     }
                 }
                 if (annoucelist.Count > 0)
