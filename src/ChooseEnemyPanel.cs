@@ -31,9 +31,9 @@ public class ChooseEnemyPanel : GPanelBase
         
         //返回按钮
         {
-            GObject but0 = c.GetChild("CloseBtn");
-            but0.onClick.Add(CloseOnClick);
-            control.backBtn = UIManager.GetInstance().AddTvBtnG(but0);
+            GObject closeBtn = c.GetChild("CloseBtn");
+            closeBtn.onClick.Add(CloseOnClick);
+            control.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
             
         }
         myRankUI.Init(gcom.GetChild("playerRank").asCom);

@@ -34,13 +34,13 @@ public class ChooseHeroPanel : GPanelBase
       
         //返回按钮
         {
-            GObject but0 = c.GetChild("CloseBtn");
-            but0.onClick.Add(Close);
-           vg.backBtn = UIManager.GetInstance().AddTvBtnG(but0);
+            GObject closeBtn = c.GetChild("CloseBtn");
+            closeBtn.onClick.Add(Close);
+           vg.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
         }
         teamdetail.Init(c.GetChild("teamdetail").asCom);
         teamcurrent = c.GetChild("teamcurrent").asCom;
-        List<TVBtnG> list1 = new List<TVBtnG>();
+        List<TVBtnG> listbtn = new List<TVBtnG>();
         List<HeroSave> herolist = GameManager.GetInstance().savedata.herolist;
         list = gcom.GetChild("herolist").asList;
         int listCount = herolist.Count % 6 == 0?herolist.Count : herolist.Count + (6 - herolist.Count % 6);
@@ -51,7 +51,7 @@ public class ChooseHeroPanel : GPanelBase
         for (int i = 0; i < listCount; i++)
         {
             GObject btn = UIPackage.CreateObject("main", "heroicon");
-            list1.Add(UIManager.GetInstance().AddTvBtnG(btn));
+            listbtn.Add(UIManager.GetInstance().AddTvBtnG(btn));
             list.AddChild(btn);
             ChooseHeroBtn item = new ChooseHeroBtn();
             item.Init(btn.asCom);
@@ -60,7 +60,7 @@ public class ChooseHeroPanel : GPanelBase
         list.scrollItemToViewOnClick = true;
         list.foldInvisibleItems = true;
         vg.IrregularArray = true;
-        vg.refreshButtonsTable(list1, listCount, listCount, 1, 0, 0);
+        vg.refreshButtonsTable(listbtn, listCount, listCount, 1, 0, 0);
 
         GameObject l = Instantiate(Resources.Load("hylm/scene/scene1")) as GameObject;
         GoWrapper lw = new GoWrapper(l);

@@ -85,9 +85,9 @@ public class DicPanel : GPanelBase
         localherolist.Sort((HeroInfo a, HeroInfo b) => { if (a.id > b.id) { return 1; } else if (a.id < b.id) { return -1; } else { return 0; } });
         for (int i = 0; i < localherolist.Count; i++)
         {
-            var obj1 = FairyGUI.UIPackage.CreateObject("Lib", "heroCard");
-            UIManager.GetInstance().AddBtnChooseFx(obj1, "dicchoose01");
-            var obj = itemlistObj.AddChild(obj1);
+            var heroCard = FairyGUI.UIPackage.CreateObject("Lib", "heroCard");
+            UIManager.GetInstance().AddBtnChooseFx(heroCard, "dicchoose01");
+            var obj = itemlistObj.AddChild(heroCard);
             DicHeroBtn itemsimple = new DicHeroBtn();
             itemsimple.Index = i + 1;
             itemsimple.Init(obj.asCom);

@@ -46,8 +46,7 @@ public class Guide02 : GPanelBase
             ContinueBtn.onClick.Add(ContinueButton);
 
             List<TVBtnG> tvbtnlist = new List<TVBtnG>();
-            TVBtnG tvbtng = UIManager.GetInstance().AddTvBtnG(ContinueBtn);
-            tvbtnlist.Add(tvbtng);
+            tvbtnlist.Add(UIManager.GetInstance().AddTvBtnG(ContinueBtn));
 
             controls[i].refreshButtonsTable(tvbtnlist, 1, 1, 1, 0, 0);
         }

@@ -39,11 +39,11 @@ public class GuideBattlePanel : GPanelBase
     public override void Init(GComponent c)
     {
         base.Init(c);
-        var cu = c.displayObject.gameObject.AddComponent<ControlUITVG>();
+        var control = c.displayObject.gameObject.AddComponent<ControlUITVG>();
       
         closebtn = c.GetChild("CloseBtn");
         closebtn.onClick.Add(onback);
-        cu.backBtn = UIManager.GetInstance().AddTvBtnG(closebtn);
+        control.backBtn = UIManager.GetInstance().AddTvBtnG(closebtn);
         okBtn = c.GetChild("okBtn");
         okBtn.onClick.Add(onokbtn);
         okBtn.visible = false;
@@ -63,7 +63,7 @@ public class GuideBattlePanel : GPanelBase
         List<TVBtnG> tvbtnlist = new List<TVBtnG>();
         tvbtnlist.Add(UIManager.GetInstance().AddTvBtnG(showclosebtn));
 
-        cu.refreshButtonsTable(tvbtnlist, tvbtnlist.Count, 1);
+        control.refreshButtonsTable(tvbtnlist, tvbtnlist.Count, 1);
     }
 
     private void ShowCloseAction()

@@ -127,10 +127,10 @@ public class LoadingPanel : GPanelBase {
 		GameManager.GetInstance().savedata.AddLoadCount(1);
 
 		GameObject herobj = GameObject.Instantiate(Resources.Load ("hylm/hero0" + randid)) as GameObject;
-		SkeletonAnimation a = herobj.transform.FindChild ("skeleton").GetComponent<SkeletonAnimation> ();
-		a.transform.localScale =new Vector3(100,100,100);
-		a.state.SetAnimation (0, "run", true);
-		GoWrapper wrapper = new GoWrapper(a.gameObject);
+		SkeletonAnimation spine = herobj.transform.FindChild ("skeleton").GetComponent<SkeletonAnimation> ();
+		spine.transform.localScale =new Vector3(100,100,100);
+		spine.state.SetAnimation (0, "run", true);
+		GoWrapper wrapper = new GoWrapper(spine.gameObject);
 		gcom.GetChild("hero").asGraph.SetNativeObject(wrapper);
 		GameObject.Destroy(herobj);
 		gcom.GetChild("heroDes").asTextField.text = GameManager.GetInstance ().localdata.herolist [randid - 1].note;
@@ -141,12 +141,12 @@ public class LoadingPanel : GPanelBase {
 	public override void Show(bool b) {
 		
 		if (gcom == null) {
-			GComponent gcom = UIPackage.CreateObject ("Lib", "LoadingPanel").asCom;
-			GRoot.inst.AddChild (gcom);
-			gcom.sortingOrder = 501;
-			Init (gcom);
-			gcom.fairyBatching = true;
-			gcom.MakeFullScreen ();
+			GComponent c = UIPackage.CreateObject ("Lib", "LoadingPanel").asCom;
+			GRoot.inst.AddChild (c);
+			c.sortingOrder = 501;
+			Init (c);
+			c.fairyBatching = true;
+			c.MakeFullScreen ();
 		}
 		
 		if (b) {

@@ -47,9 +47,9 @@ public class MainMenu : GPanelBase {
 		base.Init (c);
 		herolist.Clear ();
 		control = c.displayObject.gameObject.AddComponent<ControlUITVG> ();
-		GObject tempback = c.GetChild("CloseBtn");
-		tempback.onClick.Add(QuitChooseYes);
-		control.backBtn = UIManager.GetInstance().AddTvBtnG(tempback);
+		GObject closeBtn = c.GetChild("CloseBtn");
+		closeBtn.onClick.Add(QuitChooseYes);
+		control.backBtn = UIManager.GetInstance().AddTvBtnG(closeBtn);
 
 		announceText = c.GetChild("announce").asCom.GetChild("n4").asCom.GetChild("title").asTextField;
 
@@ -428,8 +428,7 @@ public class MainMenu : GPanelBase {
 		}
 		List<GComponent> herocom = new List<GComponent> ();
 		GGroup group = gcom.GetChild ("TeamList").asGroup;
-		int n = gcom.numChildren;
-		for (int i = 0; i < n; i++) {
+		for (int i = 0; i < gcom.numChildren; i++) {
 			GObject child = gcom.GetChildAt (i);
 			if (child.group == group) {
 				herocom.Add (child.asCom);
@@ -482,10 +481,10 @@ public class MainMenu : GPanelBase {
 		SkeletonAnimation animation = temp.transform.FindChild ("skeleton").GetComponent<SkeletonAnimation>();
 		temp.transform.FindChild ("hp").parent = animation.transform;
 		animation.transform.localScale = new Vector3(100 * (UnityEngine.Random.Range(0, 100) < 50 || isleader? 1: -1),100,100);
-		Material temp2 = new Material (animation.meshRenderer.material);
-		temp2.shader = Shader.Find ("Spine/SkeletonGhostG");
+		Material material = new Material (animation.meshRenderer.material);
+		material.shader = Shader.Find ("Spine/SkeletonGhostG");
 		
-		animation.customMat = temp2;
+		animation.customMat = material;
 		Spine.Unity.SkeletonRenderer skeletonRenderer = animation;
 
 		GoWrapper wrapper = new GoWrapper (skeletonRenderer.gameObject);

@@ -83,9 +83,9 @@ public class PubPanel : GPanelBase
         chestaniwrapper = new GoWrapper(chestanim.gameObject);
         equipDiamondBtn.asCom.GetChild("chest").asGraph.SetNativeObject(chestaniwrapper);
 
-        AccountUI accounttb = new AccountUI();
-        accounttb.Init(gcom.GetChild("account").asCom);
-        UIManager.GetInstance().accountlist.Add(accounttb);
+        AccountUI accountUI = new AccountUI();
+        accountUI.Init(gcom.GetChild("account").asCom);
+        UIManager.GetInstance().accountlist.Add(accountUI);
 	}
 
     void refreshBtn(bool first = false)
