@@ -1,4 +1,4 @@
-// The network protocol's namespace, imported by the game; no message of it is used yet.
+// The network protocol's namespace, imported by the game; it declares no messages.
 namespace NetProto
 {
     internal static class NetProtoNamespace { }
