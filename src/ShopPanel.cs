@@ -140,7 +140,7 @@ public class ShopPanel : GPanelBase
         this.buDanBtn = this.gcom.GetChild("budan");
         TVBtnG btg = UIManager.GetInstance().AddTvBtnG(this.buDanBtn);
         btg.AppointDownBtn = 8;
-        this.buDanBtn.onClick.Add(this.BuDan);
+        this.buDanBtn.onClick.Add(new EventCallback0(this.BuDan));
         controlBtns.Add(btg);
         controlBtns.Add(btg);
         controlBtns.Add(btg);
